@@ -1,0 +1,34 @@
+using UnityEngine;
+using SimpleJSON;
+
+public class ScreenParser : MonoBehaviour {
+	
+	void Start () 
+	{
+		TextAsset txt = Resources.Load("JSonFiles/screens/login_or_create") as TextAsset;
+		
+		JSONNode jsonData = JSONNode.Parse(txt.text);
+	}
+
+	public JSONNode parseScreen(string screenName, string objectName)
+	{
+		TextAsset txt = Resources.Load("JSonFiles/screens/"+screenName) as TextAsset;
+		
+		JSONNode jsonData = JSONNode.Parse(txt.text);
+
+		return jsonData[objectName];
+	}
+
+	public JSONNode parseScreen(string screenName)
+	{
+		TextAsset txt = Resources.Load("JSonFiles/screens/"+screenName) as TextAsset;
+		
+		JSONNode jsonData = JSONNode.Parse(txt.text);
+		
+		return jsonData;
+	}
+	
+	void Update () 
+	{
+	}
+}
