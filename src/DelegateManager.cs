@@ -1,0 +1,4 @@
+public class DelegateManager
+{
+    public delegate void ResponseDelegate(string response);
+}

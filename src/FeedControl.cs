@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FeedControl : MonoBehaviour
+{
+    public GameObject Categories;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RivalsControl : MonoBehaviour
+{
+    public enum RivalsTab { RIVALS, BOUNTIES }
+
+    public void gotoScreen(RivalsTab tab)
+    {
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the MiniJSON library (the original cannot be had here).
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+    public static class Json
+    {
+        public static string Serialize(object obj)
+        {
+            return JsonSerializer.Serialize(obj);
+        }
+
+        public static object Deserialize(string json)
+        {
+            if (json == null)
+            {
+                return null;
+            }
+            try
+            {
+                using (JsonDocument doc = JsonDocument.Parse(json))
+                {
+                    return ToObject(doc.RootElement);
+                }
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
+
+        private static object ToObject(JsonElement e)
+        {
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    Dictionary<string, object> dict = new Dictionary<string, object>();
+                    foreach (JsonProperty p in e.EnumerateObject())
+                    {
+                        dict[p.Name] = ToObject(p.Value);
+                    }
+                    return dict;
+                case JsonValueKind.Array:
+                    List<object> list = new List<object>();
+                    foreach (JsonElement x in e.EnumerateArray())
+                    {
+                        list.Add(ToObject(x));
+                    }
+                    return list;
+                case JsonValueKind.String:
+                    return e.GetString();
+                case JsonValueKind.Number:
+                    long l;
+                    return e.TryGetInt64(out l) ? l : e.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine's Color and Color32 (Unity cannot be had here).
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public static readonly Color white = new Color(1f, 1f, 1f, 1f);
+        public static readonly Color black = new Color(0f, 0f, 0f, 1f);
+        public static readonly Color yellow = new Color(1f, 0.92156863f, 0.015686275f, 1f);
+
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public Color(float r, float g, float b) : this(r, g, b, 1f)
+        {
+        }
+
+        public static implicit operator Color(Color32 c)
+        {
+            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        }
+    }
+
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+    }
+}

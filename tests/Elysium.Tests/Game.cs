@@ -1,0 +1,90 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+
+namespace Elysium.Tests;
+
+// Runs the server stand-in once for the test run, and each game as a player would: the example in its own process.
+public static class Game
+{
+    static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
+    static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+    static readonly Lazy<string> Server = new Lazy<string>(StartServer);
+
+    static string Output(string project, string name)
+    {
+        return Path.Combine(Root, project, "bin", Config, "net10.0", name);
+    }
+
+    static string StartServer()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        string url = "http://127.0.0.1:" + port;
+        var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Output("stubs/GameServer", "GameServer.dll")}\" --urls {url}")
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        });
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+        using var client = new HttpClient();
+        for (int i = 0; i < 100; i++)
+        {
+            try
+            {
+                client.GetAsync(url + "/up.png").Wait();
+                return url;
+            }
+            catch (AggregateException)
+            {
+                Thread.Sleep(100);
+            }
+        }
+        throw new Exception("the server stand-in did not start");
+    }
+
+    // A fresh player's data folder.
+    public static string NewDevice()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "elysium-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    // Plays the commands on the device and returns what each `show` printed, in order.
+    public static List<string> Play(string device, params string[] commands)
+    {
+        var info = new ProcessStartInfo("dotnet", $"\"{Output("example", "Example.dll")}\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        info.Environment["UNITY_PERSISTENT_DATA_PATH"] = device;
+        info.Environment["http_proxy"] = Server.Value;
+        info.Environment["UNITY_LOG"] = "0";
+        using var game = Process.Start(info);
+        game.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+        game.StandardInput.Close();
+        var stderr = game.StandardError.ReadToEndAsync();
+        string output = game.StandardOutput.ReadToEnd();
+        game.WaitForExit();
+        var shows = Regex.Split(output, "^(?=controller$)", RegexOptions.Multiline).Skip(1).ToList();
+        foreach (string show in shows)
+        {
+            Assert.DoesNotMatch("(?m)^ERROR ", show);
+        }
+        return shows;
+    }
+
+    // The label text of the object at the path, or null.
+    public static string Label(string show, string path)
+    {
+        var match = Regex.Match(show, "(?m)^" + Regex.Escape(path) + " \"(.*?)\"");
+        return match.Success ? match.Groups[1].Value : null;
+    }
+}
