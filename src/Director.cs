@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class Director : SingeltonBase<Director>
@@ -44,6 +45,16 @@ public class Director : SingeltonBase<Director>
 
     private void enterGame(string response)
     {
+        StartCoroutine(openGame());
+    }
+
+    // A message the sign-up left on the welcome screen is read before the game opens.
+    private IEnumerator openGame()
+    {
+        while (GameObject.Find("MessageBoxItem(Clone)") != null)
+        {
+            yield return null;
+        }
         GameObject header = GameObject.FindGameObjectWithTag("HeaderPanel").transform.Find("Header").gameObject;
         header.SetActive(true);
         header.GetComponent<HeaderManager>().setHeader();

@@ -139,7 +139,7 @@ namespace GameServer
     static class World
     {
         public const int TaxPercent = 10, MinimumDeposit = 100, DepreciationPercent = 50;
-        public const int Wall = 1, BattleRecord = 3, PrivateMessages = 4, CitizenBroadcast = 6;
+        public const int Wall = 2, BattleRecord = 3, PrivateMessages = 4, CitizenBroadcast = 6;
 
         public static readonly Dictionary<int, string> Categories = new Dictionary<int, string>
         {
@@ -314,7 +314,7 @@ namespace GameServer
             }
 
             var achilles = Npc("Achilles", "ACH1LS", "Soldier", "Ares", 6, 20, 14, 2400, 0, "W_0003*2 A_0003*2 S_0002*1", "P_0002*2 P_0003*1");
-            var ajax = Npc("Ajax", "AJX7K2", "Soldier", "Athena", 3, 6, 2, 300, 0, "W_0002*1", "P_0001*2");
+            var ajax = Npc("Ajax", "AJX7K2", "Soldier", "Athena", 3, 6, 1, 300, 0, "W_0002*1", "P_0001*2");
             var penelope = Npc("Penelope", "PNL3PE", "Statesman", "Demeter", 2, 3, 6, 900, 0, "A_0001*1", "P_0001*3 P_0002*1");
             var odysseus = Npc("Odysseus", "ODY5SS", "Philosopher", "Athena", 4, 9, 9, 1200, 0, "W_0002*1 A_0002*1 S_0001*1", "P_0003*1");
             var hector = Npc("Hector", "HCT0R9", "Soldier", "Zeus", 5, 12, 10, 1500, 150, "W_0002*2 A_0002*2", "P_0002*2");

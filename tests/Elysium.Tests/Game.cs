@@ -29,6 +29,7 @@ public static class Game
             RedirectStandardOutput = true,
             UseShellExecute = false,
         });
+        server.BeginOutputReadLine();
         AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
         using var client = new HttpClient();
         for (int i = 0; i < 100; i++)
@@ -79,6 +80,56 @@ public static class Game
             Assert.DoesNotMatch("(?m)^ERROR ", show);
         }
         return shows;
+    }
+
+    public const string Welcome = "GameRoot/WelcomeScreenPanel(Clone)/";
+
+    // The commands that create an account on the welcome screens; an empty value is left untyped.
+    public static string[] SignUp(string name, string password2 = "secret", string playerClass = "class2", string god = "god6")
+    {
+        var commands = new List<string> { "click " + Welcome + "welcomeScreen/createButton" };
+        if (name != "")
+        {
+            commands.Add("type " + Welcome + "characterCreateScreen/nameField " + name);
+        }
+        commands.Add("type " + Welcome + "characterCreateScreen/emailField hero@example.org");
+        commands.Add("type " + Welcome + "characterCreateScreen/pass1Field secret");
+        commands.Add("type " + Welcome + "characterCreateScreen/pass2Field " + password2);
+        commands.Add("click " + Welcome + "characterCreateScreen/nextButton");
+        if (playerClass != "")
+        {
+            commands.Add("click " + Welcome + "playerGodScreen/" + playerClass);
+        }
+        if (god != "")
+        {
+            commands.Add("click " + Welcome + "playerGodScreen/" + god);
+        }
+        commands.Add("click " + Welcome + "playerGodScreen/nextButton");
+        commands.Add("click " + Welcome + "playerTermsScreen/nextButton");
+        return commands.ToArray();
+    }
+
+    public static string[] LogIn(string name, string password = "olympus")
+    {
+        return new[]
+        {
+            "click " + Welcome + "welcomeScreen/loginButton",
+            "type " + Welcome + "characterLoginScreen/nameField " + name,
+            "type " + Welcome + "characterLoginScreen/passField " + password,
+            "click " + Welcome + "characterLoginScreen/loginButton",
+        };
+    }
+
+    public static string[] Join(params string[][] parts)
+    {
+        return parts.SelectMany(p => p).ToArray();
+    }
+
+    // The title and text of every message box on the screen.
+    public static List<string> Messages(string show)
+    {
+        return Regex.Matches(show, "(?m)^(.*MessageBoxItem\\(Clone\\))/title \"(.*)\"$")
+            .Select(m => m.Groups[2].Value + " / " + Label(show, m.Groups[1].Value + "/description")).ToList();
     }
 
     // The label text of the object at the path, or null.

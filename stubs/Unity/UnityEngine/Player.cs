@@ -11,7 +11,7 @@
 // Newlines inside texts are written as \n. After the objects comes one line `ERROR <type>: <message>` per entry of Errors.
 //
 // `click <path>` prints "no object <path>", "no button <path>" or "disabled <path>" when it cannot click, else nothing.
-// `type <path> <text>` prints "no object <path>" or "no input <path>" when it cannot type, else nothing.
+// `type <path> <text>` prints "no object <path>" when it cannot type, else nothing (the object gets a UIInput if it has none).
 //
 // Errors (static) holds "<exception type>: <message>" for every exception thrown out of a script callback (lifecycle
 // method, coroutine step, onClick/onChange delegate); the loop carries on, as Unity does. With UNITY_LOG=1 each is also
@@ -335,17 +335,13 @@ namespace UnityEngine
         private static void TypeText(string path, string text)
         {
             GameObject go = FindPath(path);
-            UIInput input = go == null ? null : Find<UIInput>(go);
             if (go == null)
             {
                 Print("no object " + path);
             }
-            else if (input == null)
-            {
-                Print("no input " + path);
-            }
             else
             {
+                UIInput input = go.GetComponent<UIInput>();
                 UIInput.current = input;
                 try
                 {
