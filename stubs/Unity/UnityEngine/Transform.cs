@@ -81,7 +81,13 @@ namespace UnityEngine
             Transform t = this;
             foreach (string part in path.Split('/'))
             {
-                t = t.FindChild(part, true);
+                // what only the game makes at run time is never made up: clones, and the items of a scroll view
+                bool unwritten = !part.EndsWith("(Clone)") && !t.go.components.Exists(c => c is UIScrollView && !c.destroyed);
+                t = t.FindChild(part, unwritten);
+                if (t == null)
+                {
+                    return null;
+                }
             }
             return t;
         }
