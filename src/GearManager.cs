@@ -839,6 +839,7 @@ public partial class GearManager : MonoBehaviour
 
         PlayerManager.Instance.joinPoll(Response);
         updateBoughtOrSoldItemAndCellBar(screenJson, skin);
+        transform.Find("incomeUpkeepItemBox(Clone)").Find("title").GetComponent<UILabel>().text = "Total Gear Upkeep = " + PlayerManager.Instance.upkeep;
     }
 
     public void updateBoughtOrSoldItemAndCellBar(JSONNode gearsNode, SkinParser skin)

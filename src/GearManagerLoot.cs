@@ -3,13 +3,14 @@ using UnityEngine;
 
 public partial class GearManager
 {
-    // Adding the owned loot of the current battle type after the items of the tab
+    // Adding the owned loot of the current battle type after the items of the tab, unless the tab already lists it
     private void addLootItem(float x, float y, int itemCount, int rowIndex, string firstRow, string tabName)
     {
         var ownedGears = PlayerManager.Instance.getOwnedGears();
         for (var i = 0; i < ownedGears.Count; i++)
         {
-            if ("true".CompareTo(ownedGears[i]["is_loot"]) != 0 || gearButton.CompareTo(ownedGears[i]["battle_type"]) != 0)
+            if ("true".CompareTo(ownedGears[i]["is_loot"]) != 0 || gearButton.CompareTo(ownedGears[i]["battle_type"]) != 0
+                || transform.Find("ScrollView" + tabName).Find(ownedGears[i]["name"]) != null)
                 continue;
 
             var gearCost = ownedGears[i]["cost"];

@@ -110,6 +110,7 @@ public class PropertiesControl : MonoBehaviour
 			double SellCost = 0;
 			string Exist="false";
 			GameObject nGUIWindow = NGUITools.AddChild(gameObject.transform.Find("ScrollViewProperties").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/PropertyBox")); 
+			nGUIWindow.transform.Find("propertyAmountField").GetComponent<UIInput>().value = Value;
 			for (int j = 0; j < ownedProperties.Count; j++) {
 				if (((string)all [i] ["name"]).CompareTo ((string)ownedProperties [j] ["name"]) == 0) {
 					Exist="true";

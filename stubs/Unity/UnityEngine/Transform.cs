@@ -79,7 +79,8 @@ namespace UnityEngine
         public Transform Find(string path)
         {
             Transform t = this;
-            foreach (string part in path.Split('/'))
+            // as in Unity, an empty path is the transform itself
+            foreach (string part in path == "" ? new string[0] : path.Split('/'))
             {
                 // what only the game makes at run time is never made up: clones, and the items of a scroll view
                 bool unwritten = !part.EndsWith("(Clone)") && !t.go.components.Exists(c => c is UIScrollView && !c.destroyed);
