@@ -47,7 +47,11 @@ public class FooterManager : MonoBehaviour
                 GameManager.Instance.ChangeState(GameManager.GameState.GEARSCREEN);
                 break;
             case "footerInvites":
-                GameManager.Instance.ChangeState(GameManager.GameState.CITIZENSSCREEN);
+                // on the Citizens screen its own footerInvites handler shows the Recruit view
+                if (GameObject.Find("CitizensPanel(Clone)") == null)
+                {
+                    GameManager.Instance.ChangeState(GameManager.GameState.CITIZENSSCREEN);
+                }
                 break;
         }
     }

@@ -92,15 +92,21 @@ public class GameManager : SingeltonBase<GameManager>
                 currentPanel.GetComponent<SettingsControl>().setControls(settingsNode, settingsNode, main.skin);
                 break;
             case GameState.CITIZENSSCREEN:
-                JSONNode citizensNode = main.screen.parseScreen("citizens_scene", "citizen_recruit_scene");
-                CitizensControl citizens = currentPanel.GetComponent<CitizensControl>();
-                citizens.setControls(citizensNode, main.skin);
-                citizens.setHeaderControls(citizensNode, main.skin);
+                StartCoroutine(setCitizens(currentPanel.GetComponent<CitizensControl>(), main));
                 break;
             case GameState.CLANSSCREEN:
                 currentPanel.GetComponent<ClansControl>().setControls(null, main.skin);
                 break;
         }
+    }
+
+    // CitizensControl.setControls needs what its Start looks up
+    private IEnumerator setCitizens(CitizensControl citizens, MainManager main)
+    {
+        yield return null;
+        JSONNode citizensNode = main.screen.parseScreen("citizens_scene", "citizen_recruit_scene");
+        citizens.setControls(citizensNode, main.skin);
+        citizens.setHeaderControls(citizensNode, main.skin);
     }
 
     public void TabSelection(GameObject[] tabs, GameObject selected)
