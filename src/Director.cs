@@ -17,6 +17,8 @@ public class Director : SingeltonBase<Director>
         factory.AddComponent<UIItemFactory>();
         factory.AddComponent<RequestItem>();
 
+        new GameObject("EmojiDictionary").AddComponent<EmojiDictionary>();
+
         GameObject root = Instantiate(Resources.Load("Prefabs/GameRoot") as GameObject);
         root.name = "GameRoot";
 

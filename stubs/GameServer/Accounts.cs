@@ -13,7 +13,7 @@ namespace GameServer
             var name = new StringBuilder();
             foreach (char c in raw.Trim())
             {
-                if (char.IsLetterOrDigit(c) || c == '_')
+                if (char.IsLetterOrDigit(c) || c == '_' || char.IsSurrogate(c))
                 {
                     name.Append(c);
                 }

@@ -82,6 +82,7 @@ namespace GameServer
                 }
                 return Results.Text(answer.ToJsonString(Json), "application/json; charset=utf-8");
             });
+            app.MapPost("/", () => Results.Text(new JsonObject { ["error"] = Shapes.S(1) }.ToJsonString(Json), "application/json; charset=utf-8"));
             app.MapGet("/{**path}", (HttpContext ctx) =>
                 ctx.Request.Path.Value.TrimEnd('"').EndsWith(".png", StringComparison.OrdinalIgnoreCase) ? Results.Bytes(BlankPng, "image/png") : Results.NotFound());
             app.Run();

@@ -1,0 +1,150 @@
+using System.Net;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using UnityEngine;
+
+namespace Elysium.Tests;
+
+// Issue 13: emoji names, and the pieces with no screen of their own, run in-process over the game assembly.
+public class PiecesTests
+{
+    static readonly Lazy<Player> Unity = new Lazy<Player>(StartUnity);
+
+    private static Player StartUnity()
+    {
+        string url = ((Lazy<string>)typeof(Game).GetField("Server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Value;
+        HttpClient.DefaultProxy = new WebProxy(url);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Game.NewDevice());
+        var player = new Player(typeof(Director).Assembly);
+        player.Start();
+        return player;
+    }
+
+    [DllImport("libc")]
+    private static extern int dup(int fd);
+
+    [DllImport("libc")]
+    private static extern int dup2(int fd, int fd2);
+
+    // What native code wrote to standard output while `send` ran.
+    private static string NativeOutput(Action send)
+    {
+        string path = Path.GetTempFileName();
+        using (var file = File.OpenWrite(path))
+        {
+            int saved = dup(1);
+            dup2((int)file.SafeFileHandle.DangerousGetHandle(), 1);
+            send();
+            dup2(saved, 1);
+        }
+        return File.ReadAllText(path);
+    }
+
+    [Fact]
+    public void EmojiNameShowsAsASpriteWhenTypedInTheHeaderAndOnTheProfile()
+    {
+        string device = Game.NewDevice();
+        var signUp = Game.SignUp("Pcs🚫");
+        var shows = Game.Play(device, Game.Join(signUp.Take(2).ToArray(), new[] { "show" }, signUp.Skip(2).ToArray(), new[] { "show" }));
+        Assert.Contains("/nameBox/ContainerName/TextEmoji tmp=\"Pcs<sprite=11>\"\n", shows[0]);
+        Assert.Contains("\nGameRoot/HeaderPanel/Header/playerName/TextEmoji tmp=\"Pcs<sprite=11>\"\n", shows[1]);
+
+        shows = Game.Play(device, "show", "click GameRoot/MainMenuPanel(Clone)/mm_profile", "show");
+        Assert.Contains("\nGameRoot/HeaderPanel/Header/playerName/TextEmoji tmp=\"Pcs<sprite=11>\"\n", shows[0]);
+        Assert.Contains("/InfoBarItem(Clone)/TextEmoji tmp=\"Pcs<sprite=11>\"\n", shows[1]);
+    }
+
+    [Fact]
+    public void EmojiNameEncodesAndDecodesBack()
+    {
+        _ = Unity.Value;
+        string encoded = PlayerManager.Instance.EncodeNonAsciiCharacters("Pcs🚫");
+        Assert.Equal("Pcs\\ud83d\\udeab", encoded);
+        Assert.Equal("Pcs🚫", PlayerManager.Instance.DecodeEncodedNonAsciiCharacters(encoded));
+    }
+
+    [Fact]
+    public void SmallPiecesRunAsTheirCallersRunThem()
+    {
+        Player unity = Unity.Value;
+        new GameObject("aes").AddComponent<AesCSharp>();
+        unity.Tick();
+        Assert.Empty(Player.Errors);
+
+        ClipboardHelper.clipBoard = "Pcs army code";
+        Assert.Equal("Pcs army code", ClipboardHelper.clipBoard);
+        Assert.Equal("Pcs army code", GUIUtility.systemCopyBuffer);
+
+        Assert.Equal("noithing", UnityUrlPlugin.getUrl());
+    }
+
+    [Fact]
+    public void EmailSmsAndDataReachTheNativePlugIn()
+    {
+        _ = Unity.Value;
+        string written = NativeOutput(() =>
+        {
+            Email.CallEmail("Join me", "Army code PCS1", "ally@example.org", "code=PCS1");
+            Email.CallSMS("Army code PCS1", "5550100");
+            Email.CallData("code=PCS1");
+        });
+        Assert.Equal("Email title=<Join me> message=<Army code PCS1> recipient=<ally@example.org> data=<code=PCS1>\n"
+            + "SMS message=<Army code PCS1> recipient=<5550100>\nData message=<code=PCS1>\n", written);
+    }
+
+    [Fact]
+    public void NetworkCheckPostsToTheGameServer()
+    {
+        Player unity = Unity.Value;
+        // A request that is answered before the coroutine looks does not yield; on a loaded machine, try again.
+        var request = NetworkManager.Instance.sendAPIRequest();
+        for (int i = 0; i < 5 && !request.MoveNext(); i++)
+        {
+            request = NetworkManager.Instance.sendAPIRequest();
+        }
+        var www = (WWW)request.Current;
+        unity.RunUntilIdle();
+        Assert.True(www.isDone);
+        Assert.Null(www.error);
+        Assert.Equal("{\"error\":\"1\"}", www.text);
+    }
+
+    [Fact]
+    public void MessageCategoriesCountReadAndDelete()
+    {
+        Player unity = Unity.Value;
+        foreach (string command in Game.SignUp("Pcs7"))
+        {
+            unity.Execute(command);
+        }
+        Assert.Empty(Player.Errors);
+        PlayerManager players = PlayerManager.Instance;
+        var messages = players.messages;
+        var battles = players.getMessagesOfCategory(messages, 3);
+        var privates = players.getMessagesOfPrivateCategory(messages, 4);
+        Assert.Equal(new[] { "Cassandra", "Ajax" }, new[] { (string)battles[0]["sender"], (string)battles[1]["sender"] });
+        Assert.Equal("Penelope", (string)privates[0]["sender"]);
+        var limits = players.getCategoryIdLimites(messages);
+        Assert.Equal(new[] { "2", "3", "4" }, limits.Keys.OrderBy(k => k));
+        Assert.Equal("{\"first_id_limit\":\"-1\",\"last_id_limit\":\"" + (string)battles[1]["id"] + "\"}", limits["3"]);
+        Assert.Equal("{\"first_id_limit\":\"-1\",\"last_id_limit\":\"" + (string)privates[0]["id"] + "\"}", limits["4"]);
+
+        Assert.Equal(new[] { "2", "2", "1", "1" }, new[] { players.getTotalCountOfMessagesOfCategory(messages, 3),
+            players.getTotalUnreadOfMessagesOfCategory(messages, 3), players.getTotalCountOfMessagesOfCategory(messages, 4),
+            players.getTotalCountOfMessagesOfPrivateCategory(messages, 4) });
+        players.readCategoryMessage(3, int.Parse(battles[0]["id"]));
+        Assert.Equal("1", players.getTotalUnreadOfMessagesOfCategory(messages, 3));
+        players.readCategory(3);
+        players.readCategory(4);
+        Assert.Equal("0", players.getTotalUnreadOfMessagesOfCategory(messages, 3));
+        Assert.Equal("0", players.getTotalUnreadOfMessagesOfCategory(messages, 4));
+
+        players.deleteCategoryMessage(3, int.Parse(battles[0]["id"]));
+        Assert.Equal("1", players.getTotalCountOfMessagesOfCategory(messages, 3));
+        players.deleteCategory(3);
+        players.deleteCategoryMessage(4, int.Parse(privates[0]["id"]));
+        Assert.Equal("0", players.getTotalCountOfMessagesOfCategory(messages, 3));
+        Assert.Equal("0", players.getTotalCountOfMessagesOfCategory(messages, 4));
+        Assert.Equal(0, players.getMessagesOfCategory(messages, 3).Count);
+    }
+}
