@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 
@@ -42,7 +41,7 @@ public class CitizensTests
     private static JsonNode Poll(string device)
     {
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(device, "PlayerPrefs.json")));
-        string server = ((Lazy<string>)typeof(Game).GetField("Server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Value;
+        string server = Game.Server.Value;
         using var client = new HttpClient();
         var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["user_id"] = (string)prefs["userid"], ["key"] = (string)prefs["userkey"] });
         return JsonNode.Parse(client.PostAsync(server + "/poll", form).Result.Content.ReadAsStringAsync().Result);

@@ -10,7 +10,7 @@ public static class Game
 {
     static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
     static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-    static readonly Lazy<string> Server = new Lazy<string>(StartServer);
+    internal static readonly Lazy<string> Server = new Lazy<string>(StartServer);
 
     static string Output(string project, string name)
     {

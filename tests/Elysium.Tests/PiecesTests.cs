@@ -1,5 +1,4 @@
 using System.Net;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using UnityEngine;
 
@@ -12,7 +11,7 @@ public class PiecesTests
 
     private static Player StartUnity()
     {
-        string url = ((Lazy<string>)typeof(Game).GetField("Server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Value;
+        string url = Game.Server.Value;
         HttpClient.DefaultProxy = new WebProxy(url);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Game.NewDevice());
         var player = new Player(typeof(Director).Assembly);
@@ -96,12 +95,8 @@ public class PiecesTests
     public void NetworkCheckPostsToTheGameServer()
     {
         Player unity = Unity.Value;
-        // A request that is answered before the coroutine looks does not yield; on a loaded machine, try again.
         var request = NetworkManager.Instance.sendAPIRequest();
-        for (int i = 0; i < 5 && !request.MoveNext(); i++)
-        {
-            request = NetworkManager.Instance.sendAPIRequest();
-        }
+        Assert.True(request.MoveNext());
         var www = (WWW)request.Current;
         unity.RunUntilIdle();
         Assert.True(www.isDone);

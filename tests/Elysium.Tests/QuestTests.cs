@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Reflection;
 
 namespace Elysium.Tests;
 
@@ -75,7 +74,7 @@ public class QuestTests
     // A game whose commands the test writes as it goes, on the server stand-in Game.Play uses.
     static Process StartGame()
     {
-        var server = (Lazy<string>)typeof(Game).GetField("Server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var server = Game.Server;
         var info = new ProcessStartInfo("dotnet", "Example.dll") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory.Replace("tests/Elysium.Tests", "example") };
         info.Environment["UNITY_PERSISTENT_DATA_PATH"] = Game.NewDevice();
         info.Environment["http_proxy"] = server.Value;

@@ -27,10 +27,8 @@ namespace UnityEngine
 
         public string url { get; }
 
-        public bool isDone
-        {
-            get { return task.IsCompleted; }
-        }
+        // as in Unity, an answer is seen at a frame's end, never by the code that just made the request
+        public bool isDone { get; private set; }
 
         public float progress
         {
@@ -60,6 +58,14 @@ namespace UnityEngine
         public string error
         {
             get { return isDone ? task.Result.error : null; }
+        }
+
+        internal static void EndFrame()
+        {
+            foreach (WWW w in pending)
+            {
+                w.isDone = w.task.IsCompleted;
+            }
         }
 
         internal static int inFlight

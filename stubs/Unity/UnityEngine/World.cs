@@ -356,6 +356,7 @@ namespace UnityEngine
                 DestroyNow(o);
             }
             behaviours.RemoveAll(b => b.destroyed);
+            WWW.EndFrame();
             frame++;
             Time.time = frame * FrameStep;
             Time.deltaTime = FrameStep;
