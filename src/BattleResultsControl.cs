@@ -287,6 +287,7 @@ public class BattleResultsControl : MonoBehaviour {
 			}
 			SingeltonBase <PlayerManager>.Instance.finishBountyList(getAttackResponse);
 			SingeltonBase <PlayerManager>.Instance.setPlayerProfile(getAttackResponse);
+			SingeltonBase <PlayerManager>.Instance.updateData();
 		}
 		
 	}

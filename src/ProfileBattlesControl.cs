@@ -239,8 +239,7 @@ public class ProfileBattlesControl : MonoBehaviour
         var message = UIButton.current.gameObject.transform.parent.Find("ScrollView").Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text;
         itemFactory.addMessageBox("Copy Message", "Message copied to clipboard.");
        
-        AndroidJavaClass clsUnityPlayer = new AndroidJavaClass("com.galrevel.elysium.UnityPlayerActivity");
-        clsUnityPlayer.CallStatic("copyClipBoard", copiedMsgText );
+        ClipboardHelper.clipBoard = copiedMsgText;
         Debug.Log("Unity url copied "+ClipboardHelper.clipBoard);
         Debug.Log("Clipboard copied "+ClipboardHelper.clipBoard);
         
@@ -361,7 +360,7 @@ public class ProfileBattlesControl : MonoBehaviour
             {
                 if (battleReports[i]["id"].ToString().Equals(jn[j]["id"].ToString()))
                 {
-                    jn.Remove(j);
+                    jn.Remove(j--);
                 }
             }
         }
