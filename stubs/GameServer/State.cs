@@ -211,7 +211,7 @@ namespace GameServer
             new ShopItem("oneHourIncome", "Collect one hour of income now", "5", "tribute"),
             new ShopItem("elevenHourIncome", "Collect eleven hours of income now", "40", "tribute"),
             new ShopItem("addGhost", "Add a ghost soldier to your army", "15", "tribute"),
-            new ShopItem("changeName", "Change your name", "30", "tribute"),
+            new ShopItem("changeName", "Change your name", "20", "tribute"),
             new ShopItem("changeGod", "Change your god", "20", "tribute"),
             new ShopItem("changeClass", "Change your class", "20", "tribute"),
             new ShopItem("reassign10Points", "Reassign up to 10 skill points", "15", "tribute"),
