@@ -220,7 +220,7 @@ namespace GameServer
             new ShopItem(Pack + "100", "100 Tribute Coins", "$7.99", "itunes"),
             new ShopItem(Pack + "250", "250 Tribute Coins", "$17.99", "itunes"),
             new ShopItem(Pack + "500", "500 Tribute Coins", "$34.99", "itunes"),
-            new ShopItem(Pack + "1000", "1000 Tribute Coins", "$64.99", "itunes"),
+            new ShopItem(Pack + "1000", "1000 Tribute Coins", "$69.99", "itunes"),
         };
 
         public const string Pack = "com.galrevel.elysium.elysiumtributecoins";
