@@ -211,7 +211,7 @@ namespace GameServer
             new ShopItem("oneHourIncome", "Collect one hour of income now", "5", "tribute"),
             new ShopItem("elevenHourIncome", "Collect eleven hours of income now", "40", "tribute"),
             new ShopItem("addGhost", "Add a ghost soldier to your army", "15", "tribute"),
-            new ShopItem("changeName", "Change your name", "30", "tribute"),
+            new ShopItem("changeName", "Change your name", "20", "tribute"),
             new ShopItem("changeGod", "Change your god", "20", "tribute"),
             new ShopItem("changeClass", "Change your class", "20", "tribute"),
             new ShopItem("reassign10Points", "Reassign up to 10 skill points", "15", "tribute"),
@@ -220,7 +220,7 @@ namespace GameServer
             new ShopItem(Pack + "100", "100 Tribute Coins", "$7.99", "itunes"),
             new ShopItem(Pack + "250", "250 Tribute Coins", "$17.99", "itunes"),
             new ShopItem(Pack + "500", "500 Tribute Coins", "$34.99", "itunes"),
-            new ShopItem(Pack + "1000", "1000 Tribute Coins", "$64.99", "itunes"),
+            new ShopItem(Pack + "1000", "1000 Tribute Coins", "$69.99", "itunes"),
         };
 
         public const string Pack = "com.galrevel.elysium.elysiumtributecoins";
