@@ -12,6 +12,16 @@ public static class Game
     static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
     internal static readonly Lazy<string> Server = new Lazy<string>(StartServer);
 
+    // The game in this test process, for what a test must call itself; tests that use it share the [Collection("in-process")].
+    internal static readonly Lazy<UnityEngine.Player> InProcess = new Lazy<UnityEngine.Player>(() =>
+    {
+        HttpClient.DefaultProxy = new WebProxy(Server.Value);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", NewDevice());
+        var player = new UnityEngine.Player(typeof(Director).Assembly);
+        player.Start();
+        return player;
+    });
+
     static string Output(string project, string name)
     {
         return Path.Combine(Root, project, "bin", Config, "net10.0", name);

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Soomla.Store;
 using UnityEngine;
@@ -8,6 +5,7 @@ using UnityEngine;
 namespace Elysium.Tests;
 
 // Issue 11: the Olympians tribute shop, name, god and class changes, reset, reassigning points and coin packs.
+[Collection("in-process")]
 public class OlympianTests
 {
     const string Header = "GameRoot/HeaderPanel/Header/";
@@ -131,61 +129,23 @@ public class OlympianTests
         Assert.Equal(name, PlayerName(shows[0]));
     }
 
-    private static bool Up(HttpClient client, int port)
-    {
-        try
-        {
-            return client.GetAsync("http://127.0.0.1:" + port + "/up.png").Result.IsSuccessStatusCode;
-        }
-        catch (AggregateException)
-        {
-            return false;
-        }
-    }
-
     // Job 7's paid case: the game runs here, in this test's own process, so that this call alone sets the store stand-in to pay.
     [Fact]
     public void CoinPackPaidByTheTestReachesUnityPurchase()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        string dir = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/GameServer/bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0"));
-        using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(dir, "GameServer.dll")}\" --urls http://127.0.0.1:{port}") { RedirectStandardOutput = true });
-        server.BeginOutputReadLine();
-        IWebProxy proxy = HttpClient.DefaultProxy;
-        try
+        var player = Game.InProcess.Value;
+        foreach (string command in Game.Join(Game.LogIn("Achilles"), new[] { Olympians }))
         {
-            using (var client = new HttpClient())
-            {
-                for (int i = 0; i < 100 && !Up(client, port); i++)
-                {
-                    Thread.Sleep(100);
-                }
-            }
-            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Game.NewDevice());
-            var player = new Player(typeof(Director).Assembly);
-            player.Start();
-            foreach (string command in Game.Join(Game.LogIn("Achilles"), new[] { Olympians }))
-            {
-                player.Execute(command);
-            }
-            SoomlaStore.TestPaysNextPurchase = true;
-            player.Execute("click " + Pack + "10");
-            RestAPICaller.Instance.callInitialPoll();
-            player.RunUntilIdle();
-            player.Execute(Olympians);
-            string show = player.Execute("show");
-            Assert.Empty(Player.Errors);
-            Assert.Equal("Receipt of Item Purchased / test-receipt-com.galrevel.elysium.elysiumtributecoins10-1", Game.Messages(show).Single());
-            Assert.Equal("30", Game.Label(show, Panel + "tributeCoins"));
+            player.Execute(command);
         }
-        finally
-        {
-            HttpClient.DefaultProxy = proxy;
-            server.Kill();
-        }
+        SoomlaStore.TestPaysNextPurchase = true;
+        player.Execute("click " + Pack + "10");
+        RestAPICaller.Instance.callInitialPoll();
+        player.RunUntilIdle();
+        player.Execute(Olympians);
+        string show = player.Execute("show");
+        Assert.Empty(Player.Errors);
+        Assert.Equal("Receipt of Item Purchased / test-receipt-com.galrevel.elysium.elysiumtributecoins10-1", Game.Messages(show).Single());
+        Assert.Equal("30", Game.Label(show, Panel + "tributeCoins"));
     }
 }

@@ -5,19 +5,10 @@ using UnityEngine;
 namespace Elysium.Tests;
 
 // Issue 13: emoji names, and the pieces with no screen of their own, run in-process over the game assembly.
+[Collection("in-process")]
 public class PiecesTests
 {
-    static readonly Lazy<Player> Unity = new Lazy<Player>(StartUnity);
-
-    private static Player StartUnity()
-    {
-        string url = Game.Server.Value;
-        HttpClient.DefaultProxy = new WebProxy(url);
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Game.NewDevice());
-        var player = new Player(typeof(Director).Assembly);
-        player.Start();
-        return player;
-    }
+    static readonly Lazy<Player> Unity = Game.InProcess;
 
     [DllImport("libc")]
     private static extern int dup(int fd);
@@ -108,10 +99,11 @@ public class PiecesTests
     public void MessageCategoriesCountReadAndDelete()
     {
         Player unity = Unity.Value;
-        foreach (string command in Game.SignUp("Pcs7"))
-        {
-            unity.Execute(command);
-        }
+        var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "username", "Pcs7" }, { "password", "secret" }, { "email", "pcs7@example.org" }, { "class", "Soldier" }, { "god", "Zeus" } });
+        string user = new HttpClient().PostAsync("http://games/newuser", form).Result.Content.ReadAsStringAsync().Result;
+        GameManager.Instance.User = UserAccount.Instance.createUserWith(user);
+        RestAPICaller.Instance.callInitialPoll();
+        unity.RunUntilIdle();
         Assert.Empty(Player.Errors);
         PlayerManager players = PlayerManager.Instance;
         var messages = players.messages;

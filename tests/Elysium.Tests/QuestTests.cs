@@ -113,10 +113,13 @@ public class QuestTests
     [Fact]
     public void NewLevelThroughAQuestShowsLevelUp()
     {
-        string result = Quests + "QuestSuccessScroller/Q_0014/";
-        string show = Game.Play(Game.NewDevice(), Open("Achilles", "Elysium", "click " + Quests + "QuestItemScroller/Q_0014/beginButton",
-            "click " + result + "QestNav/tryagain", "click " + result + "QestNav/tryagain", "show"))[2];
-        Assert.Equal("7", Game.Label(show, Header + "playerLevel"));
+        string result = Quests + "QuestSuccessScroller/Q_0001/";
+        string device = Game.NewDevice();
+        Game.Play(device, Game.SignUp("Quest1"));
+        string show = Game.Play(device, "click GameRoot/MainMenuPanel(Clone)/mm_quests", "click " + Quests + "QuestItemCategoryScroller/Gaia/Gaia",
+            "click " + Quests + "QuestItemScroller/Q_0001/beginButton", "click " + result + "QestNav/tryagain", "click " + result + "QestNav/tryagain",
+            "click " + result + "QestNav/tryagain", "click " + result + "QestNav/tryagain", "show")[0];
+        Assert.Equal("2", Game.Label(show, Header + "playerLevel"));
         Assert.Equal(new[] { "Level Up / Well done. You have reached a new level. You have new 'level up' points to spend from the 'Level Up' item on the HOME screen. Spend them wisely." }, Game.Messages(show));
     }
 }
