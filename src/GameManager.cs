@@ -78,27 +78,35 @@ public class GameManager : SingeltonBase<GameManager>
         }
         currentPanel = NGUITools.AddChild(GameObject.Find("GameRoot"), Resources.Load("Prefabs/Screens/" + panels[(int)state]) as GameObject);
 
+        if (state == GameState.MAINMENUSCREEN)
+        {
+            MainManager.Instance.setMainMenu(currentPanel);
+        }
+        StartCoroutine(setControls(state, currentPanel));
+    }
+
+    // The panels that do not set themselves up get their controls once they have started.
+    private IEnumerator setControls(GameState state, GameObject panel)
+    {
+        yield return null;
         MainManager main = MainManager.Instance;
         switch (state)
         {
-            case GameState.MAINMENUSCREEN:
-                main.setMainMenu(currentPanel);
-                break;
             case GameState.LEVELUPSCREEN:
-                currentPanel.GetComponent<LevelupControl>().setControls(null, main.skin);
+                panel.GetComponent<LevelupControl>().setControls(null, main.skin);
                 break;
             case GameState.SETTINGSSCREEN:
                 JSONNode settingsNode = main.screen.parseScreen("settings_scene");
-                currentPanel.GetComponent<SettingsControl>().setControls(settingsNode, settingsNode, main.skin);
+                panel.GetComponent<SettingsControl>().setControls(settingsNode, settingsNode, main.skin);
                 break;
             case GameState.CITIZENSSCREEN:
                 JSONNode citizensNode = main.screen.parseScreen("citizens_scene", "citizen_recruit_scene");
-                CitizensControl citizens = currentPanel.GetComponent<CitizensControl>();
+                CitizensControl citizens = panel.GetComponent<CitizensControl>();
                 citizens.setControls(citizensNode, main.skin);
                 citizens.setHeaderControls(citizensNode, main.skin);
                 break;
             case GameState.CLANSSCREEN:
-                currentPanel.GetComponent<ClansControl>().setControls(null, main.skin);
+                panel.GetComponent<ClansControl>().setControls(null, main.skin);
                 break;
         }
     }

@@ -24,6 +24,7 @@ public class GearControl : MonoBehaviour {
     void Update () {}
     
     public void ButtonClicked(){
+        GameManager.Instance.ChangeState(GameManager.GameState.MAINMENUSCREEN);
     }
 
     public void setControls(JSONNode createNode, SkinParser skin){

@@ -28,6 +28,7 @@ public class TempleControl : MonoBehaviour {
 	public void ButtonClicked()
 	{
 		
+		GameManager.Instance.ChangeState(GameManager.GameState.MAINMENUSCREEN);
 	}
 	
 	//set binding for elements in UI from Json settings cell
