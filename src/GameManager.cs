@@ -78,37 +78,35 @@ public class GameManager : SingeltonBase<GameManager>
         }
         currentPanel = NGUITools.AddChild(GameObject.Find("GameRoot"), Resources.Load("Prefabs/Screens/" + panels[(int)state]) as GameObject);
 
-        if (state == GameState.MAINMENUSCREEN)
-        {
-            MainManager.Instance.setMainMenu(currentPanel);
-        }
-        StartCoroutine(setControls(state, currentPanel));
-    }
-
-    // The panels that do not set themselves up get their controls once they have started.
-    private IEnumerator setControls(GameState state, GameObject panel)
-    {
-        yield return null;
         MainManager main = MainManager.Instance;
         switch (state)
         {
+            case GameState.MAINMENUSCREEN:
+                main.setMainMenu(currentPanel);
+                break;
             case GameState.LEVELUPSCREEN:
-                panel.GetComponent<LevelupControl>().setControls(null, main.skin);
+                currentPanel.GetComponent<LevelupControl>().setControls(null, main.skin);
                 break;
             case GameState.SETTINGSSCREEN:
                 JSONNode settingsNode = main.screen.parseScreen("settings_scene");
-                panel.GetComponent<SettingsControl>().setControls(settingsNode, settingsNode, main.skin);
+                currentPanel.GetComponent<SettingsControl>().setControls(settingsNode, settingsNode, main.skin);
                 break;
             case GameState.CITIZENSSCREEN:
-                JSONNode citizensNode = main.screen.parseScreen("citizens_scene", "citizen_recruit_scene");
-                CitizensControl citizens = panel.GetComponent<CitizensControl>();
-                citizens.setControls(citizensNode, main.skin);
-                citizens.setHeaderControls(citizensNode, main.skin);
+                StartCoroutine(setCitizens(currentPanel.GetComponent<CitizensControl>(), main));
                 break;
             case GameState.CLANSSCREEN:
-                panel.GetComponent<ClansControl>().setControls(null, main.skin);
+                currentPanel.GetComponent<ClansControl>().setControls(null, main.skin);
                 break;
         }
+    }
+
+    // CitizensControl.setControls needs what its Start looks up
+    private IEnumerator setCitizens(CitizensControl citizens, MainManager main)
+    {
+        yield return null;
+        JSONNode citizensNode = main.screen.parseScreen("citizens_scene", "citizen_recruit_scene");
+        citizens.setControls(citizensNode, main.skin);
+        citizens.setHeaderControls(citizensNode, main.skin);
     }
 
     public void TabSelection(GameObject[] tabs, GameObject selected)
