@@ -90,6 +90,7 @@ public class TempleControl : MonoBehaviour {
 			string healCost = (string)N["cost"];
 
 			GameManager.Instance.profileResponse = Response;
+			PlayerManager.Instance.updateData();
 			GameManager.Instance.ChangeState(GameManager.GameState.MAINMENUSCREEN);
 		
 	}

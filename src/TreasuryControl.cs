@@ -178,6 +178,7 @@ public class TreasuryControl : MonoBehaviour
                 int goldInBank = Mathf.RoundToInt(float.Parse((string)profileNode["gold_in_bank"]));
                 goldBalance.text = (string)profileNode["gold_in_bank"];
                 transform.Find("ScrollViewTreasure").Find("depositTextField").GetComponent<UIInput>().text = (string)profileNode["gold"];
+                PlayerManager.Instance.updateData();
             }
         }
     }
@@ -205,6 +206,7 @@ public class TreasuryControl : MonoBehaviour
                 int goldInBank = Mathf.RoundToInt(float.Parse((string)profileNode["gold_in_bank"]));
                 goldBalance.text = (string)profileNode["gold_in_bank"];
                 transform.Find("ScrollViewTreasure").Find("depositTextField").GetComponent<UIInput>().text = (string)profileNode["gold"];
+                PlayerManager.Instance.updateData();
             }
         }
 
