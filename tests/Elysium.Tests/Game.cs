@@ -119,6 +119,14 @@ public static class Game
         return commands.ToArray();
     }
 
+    // A new player's device past the sign-up: its next start opens the main menu.
+    public static string NewPlayer(string name)
+    {
+        string device = NewDevice();
+        Play(device, SignUp(name));
+        return device;
+    }
+
     public static string[] LogIn(string name, string password = "olympus")
     {
         return new[]

@@ -14,14 +14,6 @@ public class ProfileTests
     const string Header = "GameRoot/HeaderPanel/Header/";
     const string Open = "click GameRoot/MainMenuPanel(Clone)/mm_profile";
 
-    // A new player (battle records from Ajax and Cassandra, a wall post from Odysseus) whose next start opens the main menu.
-    private static string NewPlayer(string name)
-    {
-        string device = Game.NewDevice();
-        Game.Play(device, Game.SignUp(name));
-        return device;
-    }
-
     private static string Tab(string name)
     {
         return "click " + Profile + "buttons/" + name;
@@ -54,7 +46,7 @@ public class ProfileTests
     [Fact]
     public void OwnProfileTabsShowThePlayer()
     {
-        var shows = Game.Play(NewPlayer("Prof1"), Open, "show", Tab("profileBattlesBtn"), "show", Tab("profileGearBtn"), "show",
+        var shows = Game.Play(Game.NewPlayer("Prof1"), Open, "show", Tab("profileBattlesBtn"), "show", Tab("profileGearBtn"), "show",
             Tab("profilePropertyBtn"), "show", Tab("profileWallBtn"), "show");
         Assert.Equal("Prof1", Game.Label(shows[0], InfoBar + "name"));
         Assert.Equal("Level : 1", Game.Label(shows[0], InfoBar + "level"));
@@ -71,7 +63,7 @@ public class ProfileTests
     [Fact]
     public void AnotherPlayersProfileShowsThatPlayer()
     {
-        string device = NewPlayer("Prof2");
+        string device = Game.NewPlayer("Prof2");
         var shows = Game.Play(device, Game.Join(RivalProfile(RecordId(device, "Ajax"), "Ajax"),
             new[] { "show", Tab("profileBattlesBtn"), "show", Tab("profileGearBtn"), "show" }));
         Assert.Equal("Ajax", Game.Label(shows[0], InfoBar + "name"));
@@ -85,7 +77,7 @@ public class ProfileTests
     [Fact]
     public void BlockingAPlayerIsNotOfferedAgain()
     {
-        string device = NewPlayer("Prof3");
+        string device = Game.NewPlayer("Prof3");
         var profile = RivalProfile(RecordId(device, "Cassandra"), "Cassandra");
         var shows = Game.Play(device, Game.Join(profile, new[] { "click " + InfoBar + "block", "show" }));
         Assert.Equal(new[] { "Player Blocked / This player will no longer be able to post on your wall or send you messages. You can unblock them in the settings screen." },
@@ -98,7 +90,7 @@ public class ProfileTests
     [Fact]
     public void BattleRecordsOpenGetMoreAndCopy()
     {
-        string device = NewPlayer("Prof4");
+        string device = Game.NewPlayer("Prof4");
         Game.Play(device, CounterAttack(RecordId(device, "Cassandra"), 3));
         var shows = Game.Play(device, Open, Tab("profileBattlesBtn"), "show", "click " + Battles + "ScrollView/MessagesGetMoreItem(Clone)/getMoreBtn", "show");
         var first = Rows(shows[0], Battles + "ScrollView/");
@@ -118,7 +110,7 @@ public class ProfileTests
     [Fact]
     public void CounterAttackShowsTheResultsAndMovesTheHeader()
     {
-        string device = NewPlayer("Prof5");
+        string device = Game.NewPlayer("Prof5");
         var shows = Game.Play(device, Game.Join(CounterAttack(RecordId(device, "Cassandra"), 0),
             new[] { "show", "click " + Results + "attackAgainButton", "show", "click " + Results + "backButton", "show" }));
         Assert.Equal("You lost due to superior skill", Game.Label(shows[0], Results + "resultBG/descriptionLabel"));
@@ -138,7 +130,7 @@ public class ProfileTests
     [Fact]
     public void AttackWithTooLittleHealthIsRefused()
     {
-        string device = NewPlayer("Prof7");
+        string device = Game.NewPlayer("Prof7");
         var shows = Game.Play(device, Game.Join(CounterAttack(RecordId(device, "Cassandra"), 4), new[] { "show" }));
         Assert.Equal(new[] { "Attack Failed / You need at least 20 health to attack. Heal at the temple." }, Game.Messages(shows[0]));
         Assert.Equal("16/100", Game.Label(shows[0], Header + "playerHealth"));
@@ -149,7 +141,7 @@ public class ProfileTests
     [Fact]
     public void WritingOnAWallShowsAfterTheRepoll()
     {
-        string device = NewPlayer("Prof6");
+        string device = Game.NewPlayer("Prof6");
         var profile = Game.Join(RivalProfile(RecordId(device, "Ajax"), "Ajax"), new[] { Tab("profileWallBtn") });
         var shows = Game.Play(device, Game.Join(profile, new[] { "show", "type " + Wall + "MessageMain Prof6 was here", "show", "click " + Wall + "messagebutton" }));
         Assert.Contains("\n" + Wall + "messagebutton [disabled]\n", shows[0]);

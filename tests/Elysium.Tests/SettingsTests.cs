@@ -7,14 +7,6 @@ public class SettingsTests
     const string Scroll = Settings + "SettingsView/ScrollViewSetting/";
     const string OpenSettings = "click GameRoot/MainMenuPanel(Clone)/mm_mysettings";
 
-    // A new player's device past the sign-up: its next start opens the main menu.
-    private static string NewPlayer(string name)
-    {
-        string device = Game.NewDevice();
-        Game.Play(device, Game.SignUp(name));
-        return device;
-    }
-
     [Fact]
     public void TabsSwitchViewsAndTheVersionShows()
     {
@@ -32,7 +24,7 @@ public class SettingsTests
     [Fact]
     public void NotificationSwitchesFlipAndTheServerKeepsThem()
     {
-        string device = NewPlayer("SetNotif");
+        string device = Game.NewPlayer("SetNotif");
         string battle = Scroll + "BattleOnOff sprite=buttons ";
         string messages = Scroll + "MessagesOnOff sprite=buttons ";
         string show = Game.Play(device, OpenSettings, "click " + Scroll + "BattleOnOff", "show")[0];
@@ -61,7 +53,7 @@ public class SettingsTests
     [Fact]
     public void ResetGivesAFreshCharacter()
     {
-        string device = NewPlayer("SetReset");
+        string device = Game.NewPlayer("SetReset");
         var shows = Game.Play(device, OpenSettings, "click " + Scroll + "resetImage",
             "click " + Settings + "ChangeNameView/Done", "show",
             "type " + Settings + "ChangeNameView/namefield SetFresh", "click " + Settings + "ChangeNameView/Done",
@@ -79,7 +71,7 @@ public class SettingsTests
     [InlineData("S!", "\"1\" / That name invalid. Usernames must begin with a letter and be 4 to 20 characters in length.")]
     public void ResetToABadNameFails(string name, string message)
     {
-        string device = NewPlayer("SetBad" + name.Length);
+        string device = Game.NewPlayer("SetBad" + name.Length);
         string show = Game.Play(device, OpenSettings, "click " + Scroll + "resetImage",
             "type " + Settings + "ChangeNameView/namefield " + name, "click " + Settings + "ChangeNameView/Done",
             "click " + Settings + "ChangeGodView/createBackground/ClassContainer/class1",

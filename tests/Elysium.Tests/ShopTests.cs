@@ -11,18 +11,10 @@ public class ShopTests
     const string Farm = Property + "ScrollViewProperties/P_0001/";
     const string Alert = "GameRoot/AlertBoxItem(Clone)/";
 
-    // A new player (a Pugio, a Hydra Scale loot, a Farm, 1000 gold) whose second start opens the main menu.
-    private static string NewPlayer(string name)
-    {
-        string device = Game.NewDevice();
-        Game.Play(device, Game.SignUp(name));
-        return device;
-    }
-
     [Fact]
     public void GearShopListsEachTab()
     {
-        var shows = Game.Play(NewPlayer("Shop1"), "click GameRoot/MainMenuPanel(Clone)/mm_gear", "show",
+        var shows = Game.Play(Game.NewPlayer("Shop1"), "click GameRoot/MainMenuPanel(Clone)/mm_gear", "show",
             "click " + Gear + "TabBarButtons(Clone)/Defense", "show", "click " + Gear + "TabBarButtons(Clone)/Special", "show",
             "click " + Gear + "TabBarButtons(Clone)/Loot", "show");
         Assert.Equal("Total Gear Upkeep = 0", Game.Label(shows[0], Gear + "incomeUpkeepItemBox(Clone)/title"));
@@ -43,7 +35,7 @@ public class ShopTests
     [Fact]
     public void BuyingGearAddsItAndItsUpkeep()
     {
-        string device = NewPlayer("Shop2");
+        string device = Game.NewPlayer("Shop2");
         string show = Game.Play(device, "click GameRoot/MainMenuPanel(Clone)/mm_gear",
             "type " + Gear + "ScrollViewAttack/Gladius/amountField 2", "click " + Gear + "ScrollViewAttack/Gladius/buyButton", "show")[0];
         Assert.Equal("2", Game.Label(show, Gear + "ScrollViewAttack/Gladius/ownedAmount"));
@@ -58,7 +50,7 @@ public class ShopTests
     [Fact]
     public void SellingGearAsksFirst()
     {
-        var shows = Game.Play(NewPlayer("Shop3"), "click GameRoot/MainMenuPanel(Clone)/mm_gear",
+        var shows = Game.Play(Game.NewPlayer("Shop3"), "click GameRoot/MainMenuPanel(Clone)/mm_gear",
             "type " + Gear + "ScrollViewAttack/Pugio/amountField 1", "click " + Gear + "ScrollViewAttack/Pugio/sellButton", "show",
             "click " + Alert + "no", "show", "click " + Gear + "ScrollViewAttack/Pugio/sellButton", "click " + Alert + "yes", "show");
         Assert.Equal("Sell Gear / Really sell 1 Pugio?", Game.Label(shows[0], Alert + "title") + " / " + Game.Label(shows[0], Alert + "description"));
@@ -70,7 +62,7 @@ public class ShopTests
     [Fact]
     public void BuyingPropertyRaisesIncome()
     {
-        string device = NewPlayer("Shop4");
+        string device = Game.NewPlayer("Shop4");
         string show = Game.Play(device, "click GameRoot/MainMenuPanel(Clone)/mm_property",
             "type " + Farm + "propertyAmountField 1", "click " + Farm + "buyButton", "show")[0];
         Assert.Equal("2", Game.Label(show, Farm + "ownedLabelValue"));
@@ -85,7 +77,7 @@ public class ShopTests
     [Fact]
     public void SellingPropertyAsksFirst()
     {
-        var shows = Game.Play(NewPlayer("Shop5"), "click GameRoot/MainMenuPanel(Clone)/mm_property",
+        var shows = Game.Play(Game.NewPlayer("Shop5"), "click GameRoot/MainMenuPanel(Clone)/mm_property",
             "click " + Farm + "sellButton", "show", "click " + Alert + "yes", "show");
         Assert.Equal("Sell Property / Really sell 1 Farm?", Game.Label(shows[0], Alert + "title") + " / " + Game.Label(shows[0], Alert + "description"));
         Assert.Equal("0", Game.Label(shows[1], Farm + "ownedLabelValue"));
@@ -99,7 +91,7 @@ public class ShopTests
     [InlineData("Shop8", "mm_property", Property + "ScrollViewProperties/P_0006/", "propertyAmountField", "1", "Failed / Unable to perform Transaction")]
     public void BuyingIsRefusedWithoutAnAmountOrTheGold(string name, string menu, string row, string field, string amount, string message)
     {
-        string show = Game.Play(NewPlayer(name), "click GameRoot/MainMenuPanel(Clone)/" + menu,
+        string show = Game.Play(Game.NewPlayer(name), "click GameRoot/MainMenuPanel(Clone)/" + menu,
             "type " + row + field + " " + amount, "click " + row + "buyButton", "show")[0];
         Assert.Equal(new[] { message }, Game.Messages(show));
         Assert.Equal("1000", Game.Label(show, Gold));

@@ -9,14 +9,6 @@ public class TreasuryTempleLevelupTests
     const string Levelup = "GameRoot/LevelupPanel(Clone)/";
     const string Ok = "click GameRoot/MessageBoxItem(Clone)/Button";
 
-    // A new player whose second start opens the main menu.
-    private static string NewPlayer(string name)
-    {
-        string device = Game.NewDevice();
-        Game.Play(device, Game.SignUp(name));
-        return device;
-    }
-
     private static string[] Deposit(string amount)
     {
         return new[] { "type " + Treasury + "ScrollViewTreasure/depositTextField " + amount, "click " + Treasury + "ScrollViewTreasure/deposit" };
@@ -30,7 +22,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void DepositMovesGoldToTheBankLessTheTax()
     {
-        string device = NewPlayer("Bank1");
+        string device = Game.NewPlayer("Bank1");
         var shows = Game.Play(device, Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury", "show" }, Deposit("100"), new[] { "show" }));
         Assert.Equal("A tax of 10% will be deducted upon deposit.", Game.Label(shows[0], Treasury + "taxText"));
         Assert.Equal("0", Game.Label(shows[0], Treasury + "goldBalance"));
@@ -47,7 +39,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void DepositRefusesAnInvalidOrTooSmallAmount()
     {
-        var shows = Game.Play(NewPlayer("Bank2"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" },
+        var shows = Game.Play(Game.NewPlayer("Bank2"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" },
             Deposit(""), new[] { "show", Ok }, Deposit("abc"), new[] { "show", Ok }, Deposit("50"), new[] { "show" }));
         Assert.Equal(new[] { "Invalid Deposit / Please enter a valid amount of gold." }, Game.Messages(shows[0]));
         Assert.Equal(new[] { "Invalid Deposit / Please enter a valid amount of gold." }, Game.Messages(shows[1]));
@@ -59,7 +51,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void WithdrawMovesGoldBackFromTheBank()
     {
-        var shows = Game.Play(NewPlayer("Bank3"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" },
+        var shows = Game.Play(Game.NewPlayer("Bank3"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" },
             Deposit("100"), new[] { Ok }, Withdraw("40"), new[] { "show" }));
         Assert.Equal(new[] { "Success / Withdraw was successful." }, Game.Messages(shows[0]));
         Assert.Equal("50", Game.Label(shows[0], Treasury + "goldBalance"));
@@ -69,7 +61,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void WithdrawRefusesMoreThanTheBalanceZeroOrNothing()
     {
-        var shows = Game.Play(NewPlayer("Bank4"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" },
+        var shows = Game.Play(Game.NewPlayer("Bank4"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" },
             Deposit("100"), new[] { Ok }, Withdraw("91"), new[] { "show", Ok }, Withdraw("0"), new[] { "show", Ok }, Withdraw(""), new[] { "show" }));
         Assert.All(shows, show => Assert.Equal(new[] { "Invalid Withdrawl / Please enter a valid amount of gold." }, Game.Messages(show)));
         Assert.Equal("90", Game.Label(shows[2], Treasury + "goldBalance"));
@@ -79,7 +71,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void HealPaysTheCostAndRestoresHealth()
     {
-        var shows = Game.Play(NewPlayer("Bank5"), "click GameRoot/MainMenuPanel(Clone)/mm_temple", "show",
+        var shows = Game.Play(Game.NewPlayer("Bank5"), "click GameRoot/MainMenuPanel(Clone)/mm_temple", "show",
             "click GameRoot/TemplePanel(Clone)/ScrollViewTemple/healButton", "show");
         int cost = int.Parse(Game.Label(shows[0], "GameRoot/TemplePanel(Clone)/ScrollViewTemple/goldAmount"));
         Assert.InRange(cost, 1, 80);
@@ -91,7 +83,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void HealIsRefusedWithoutTheGold()
     {
-        var shows = Game.Play(NewPlayer("Bank6"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" }, Deposit("990"),
+        var shows = Game.Play(Game.NewPlayer("Bank6"), Game.Join(new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" }, Deposit("990"),
             new[] { Ok, "click " + Treasury + "backButton", "click GameRoot/MainMenuPanel(Clone)/mm_temple", "click GameRoot/TemplePanel(Clone)/ScrollViewTemple/healButton", "show" }));
         Assert.Equal(new[] { "Heal Transaction Failed / Unable to complete the transaction." }, Game.Messages(shows[0]));
         Assert.Contains("\nGameRoot/TemplePanel(Clone)\n", shows[0]);
@@ -102,7 +94,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void LevelupSpendsPointsUntilNoneAreLeft()
     {
-        string device = NewPlayer("Bank7");
+        string device = Game.NewPlayer("Bank7");
         var shows = Game.Play(device, "click GameRoot/MainMenuPanel(Clone)/mm_levelup", "click " + Levelup + "attackIncrementImg", "show",
             "click " + Levelup + "defenseIncrementImg", "click " + Levelup + "maxIntellectIncrementImg", "click " + Levelup + "maxHealthIncrementImg",
             "click " + Levelup + "maxEnergyIncrementImg", "show", Ok, "click " + Levelup + "attackIncrementImg", "show");
@@ -121,7 +113,7 @@ public class TreasuryTempleLevelupTests
     [Fact]
     public void EnergyTakesTwoPoints()
     {
-        var show = Game.Play(NewPlayer("Bank8"), "click GameRoot/MainMenuPanel(Clone)/mm_levelup", "click " + Levelup + "maxEnergyIncrementImg", "show")[0];
+        var show = Game.Play(Game.NewPlayer("Bank8"), "click GameRoot/MainMenuPanel(Clone)/mm_levelup", "click " + Levelup + "maxEnergyIncrementImg", "show")[0];
         Assert.Equal(new[] { "11", "3" }, new[] { "usersEnergyValue", "pointsRemainingValue" }.Select(l => Game.Label(show, Levelup + l)));
     }
 }
