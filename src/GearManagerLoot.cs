@@ -7,10 +7,11 @@ public partial class GearManager
     private void addLootItem(float x, float y, int itemCount, int rowIndex, string firstRow, string tabName)
     {
         var ownedGears = PlayerManager.Instance.getOwnedGears();
+        var scrollView = transform.Find("ScrollView" + tabName);
         for (var i = 0; i < ownedGears.Count; i++)
         {
             if ("true".CompareTo(ownedGears[i]["is_loot"]) != 0 || gearButton.CompareTo(ownedGears[i]["battle_type"]) != 0
-                || transform.Find("ScrollView" + tabName).Find(ownedGears[i]["name"]) != null)
+                || scrollView.Find(ownedGears[i]["name"]) != null)
                 continue;
 
             var gearCost = ownedGears[i]["cost"];
@@ -27,7 +28,7 @@ public partial class GearManager
             gearTemp.Add("sellamount", sellAmount);
             gearTemp.Add("cost", gearCost);
             gearItemLoot = itemFactory.GetUIItem(gearTemp);
-            var itemInstance = NGUITools.AddChild(transform.Find("ScrollView" + tabName).gameObject, gearItemLoot);
+            var itemInstance = NGUITools.AddChild(scrollView.gameObject, gearItemLoot);
             StartCoroutine(GameManager.Instance.DownloadTexture(
                 itemInstance.transform.Find("itemImage").GetComponent<UITexture>(),
                 "http://cdn.gamehost.example/static/gameclient/iphoneX2/gear/" + ownedGears[i]["image"],
