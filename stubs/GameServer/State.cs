@@ -330,20 +330,20 @@ namespace GameServer
             Post(hector, BattleRecord, achilles, "Battle", "You attacked Achilles and lost.", now.AddHours(-4));
         }
 
+        // the seeded players are looked up by army code, which a rename does not change
         public static void SeedNewPlayer(Player me, DateTime now)
         {
-            var ajax = ByName("Ajax");
-            var cassandra = ByName("Cassandra");
-            foreach (var name in new[] { "Achilles", "Penelope" })
-            {
-                Invite(ByName(name), me);
-            }
-            Post(me, BattleRecord, ajax, "Battle", "Ajax attacked you and lost.", now.AddMinutes(-50));
+            var ajax = ByArmyCode("AJX7K2");
+            var cassandra = ByArmyCode("CSS4ND");
+            var penelope = ByArmyCode("PNL3PE");
+            Invite(ByArmyCode("ACH1LS"), me);
+            Invite(penelope, me);
+            Post(me, BattleRecord, ajax, "Battle", ajax.Name + " attacked you and lost.", now.AddMinutes(-50));
             Post(ajax, BattleRecord, me, "Battle", "You attacked " + me.Name + " and lost.", now.AddMinutes(-50));
-            Post(me, BattleRecord, cassandra, "Battle", "Cassandra attacked you and won.", now.AddMinutes(-20));
+            Post(me, BattleRecord, cassandra, "Battle", cassandra.Name + " attacked you and won.", now.AddMinutes(-20));
             Post(cassandra, BattleRecord, me, "Battle", "You attacked " + me.Name + " and won.", now.AddMinutes(-20));
-            Post(me, Wall, ByName("Odysseus"), "Welcome", "Welcome to Elysium, " + me.Name + "!", now.AddMinutes(-10));
-            Post(me, PrivateMessages, ByName("Penelope"), "Hello", "Will you join my army?", now.AddMinutes(-5));
+            Post(me, Wall, ByArmyCode("ODY5SS"), "Welcome", "Welcome to Elysium, " + me.Name + "!", now.AddMinutes(-10));
+            Post(me, PrivateMessages, penelope, "Hello", "Will you join my army?", now.AddMinutes(-5));
         }
     }
 }
