@@ -45,8 +45,14 @@ public class Director : SingeltonBase<Director>
         GameObject.Find("controller").GetComponent<RestAPICaller>().callInitialPoll(enterGame);
     }
 
+    // a saved login the server refuses starts over at the welcome screen
     private void enterGame(string response)
     {
+        if (response == "")
+        {
+            GetComponent<WelcomeManager>().StartWelcome();
+            return;
+        }
         StartCoroutine(openGame());
     }
 

@@ -12,13 +12,11 @@ public class StartTests
     {
         string device = Game.NewDevice();
         string show = Game.Play(device, "show")[0];
-        Assert.Equal("Downloaded 261 of 261 Images", Game.Label(show, "Loader(Clone)/label"));
         Assert.Contains("\n" + Game.Welcome + "welcomeScreen/createButton texture= [button]", show);
 
         var art = Directory.GetFiles(Path.Combine(device, "720x1080")).ToDictionary(f => f, File.GetLastWriteTimeUtc);
         Assert.Equal(261, art.Count);
-        show = Game.Play(device, "show")[0];
-        Assert.Equal("Downloaded 261 of 261 Images", Game.Label(show, "Loader(Clone)/label"));
+        Game.Play(device, "show");
         Assert.All(art, file => Assert.Equal(file.Value, File.GetLastWriteTimeUtc(file.Key)));
     }
 
@@ -85,6 +83,14 @@ public class StartTests
         Assert.DoesNotContain("WelcomeScreenPanel", show);
         Assert.Equal("Hector", Regex.Match(show, "(?m)^" + Header + "playerName/TextEmoji tmp=\"(.*)\"").Groups[1].Value);
         Assert.Contains("\nGameRoot/MainMenuPanel(Clone)/mm_treasury texture=mm_treasury [button]", show);
+
+        // a saved login the server refuses opens the welcome screen, and a new login goes in from it
+        string prefs = Path.Combine(device, "PlayerPrefs.json");
+        File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), "\"userkey\": ?\"\\w+\"", "\"userkey\":\"forgotten\""));
+        var shows = Game.Play(device, Game.Join(new[] { "show" }, Game.LogIn("Hector"), new[] { "show" }));
+        Assert.Contains("\n" + Game.Welcome + "welcomeScreen/loginButton texture= [button]", shows[0]);
+        Assert.DoesNotContain("MainMenuPanel", shows[0]);
+        Assert.Contains("\nGameRoot/MainMenuPanel(Clone)/mm_treasury texture=mm_treasury [button]", shows[1]);
     }
 
     [Fact]
