@@ -50,6 +50,15 @@ public class GameManager : SingeltonBase<GameManager>
         MusicsOn = PlayerPrefs.GetInt("ELYSIUMMUSIC", 1);
     }
 
+    // a screen its own code destroyed (Clans' back) leaves the main menu
+    void Update()
+    {
+        if (!ReferenceEquals(currentPanel, null) && currentPanel == null)
+        {
+            ChangeState(GameState.MAINMENUSCREEN);
+        }
+    }
+
     public void ChangeState(SoundState state)
     {
         soundState = state;

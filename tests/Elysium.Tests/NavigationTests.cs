@@ -52,13 +52,13 @@ public class NavigationTests
     }
 
     [Fact]
-    public void ClansBackClosesItAndHomeBringsTheMenu()
+    public void ClansBackBringsTheMenuWithItsEntries()
     {
         var shows = Game.Play(Game.NewDevice(), Game.Join(Game.LogIn("Odysseus"),
-            new[] { "click " + Menu + "/mm_clans", "show", "click GameRoot/ClansPanel(Clone)/back", "show", "click " + Footer + "footerHome", "show" }));
+            new[] { "click " + Menu + "/mm_clans", "show", "click GameRoot/ClansPanel(Clone)/back", "show", "click " + Menu + "/mm_treasury", "show" }));
         Assert.Equal(new[] { "GameRoot/ClansPanel(Clone)" }, Screens(shows[0]));
-        Assert.Empty(Screens(shows[1]));
-        Assert.Equal(new[] { Menu }, Screens(shows[2]));
+        Assert.Equal(new[] { Menu }, Screens(shows[1]));
+        Assert.Equal(new[] { "GameRoot/TreasuryPanel(Clone)" }, Screens(shows[2]));
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 namespace Elysium.Tests;
 
-// Issue 12: the settings screen (tabs, version, notifications, sound, reset, help) and the clans screen.
+// Issue 12: the settings screen (tabs, version, notifications, sound, reset, help); the clans screen is in NavigationTests.
 public class SettingsTests
 {
     const string Settings = "GameRoot/SettingsPanel(Clone)/";
@@ -87,14 +87,5 @@ public class SettingsTests
         var shows = Game.Play(Game.NewDevice(), Game.Join(Game.LogIn("Hector"),
             new[] { OpenSettings, "show", "click " + Scroll + "helpImage", "click " + Scroll + "TermsAndConditions", "show" }));
         Assert.EndsWith("OpenURL http://docs.example/static/elysiumclient/misc/help.pdf\nOpenURL http://docs.example/static/elysiumclient/misc/terms.pdf\n", shows[0]);
-    }
-
-    [Fact]
-    public void ClansOpensAndItsBackButtonClosesIt()
-    {
-        var shows = Game.Play(Game.NewDevice(), Game.Join(Game.LogIn("Hector"),
-            new[] { "click GameRoot/MainMenuPanel(Clone)/mm_clans", "show", "click GameRoot/ClansPanel(Clone)/back", "show" }));
-        Assert.Contains("\nGameRoot/ClansPanel(Clone)/back [button]\n", shows[0]);
-        Assert.DoesNotContain("ClansPanel", shows[1]);
     }
 }
