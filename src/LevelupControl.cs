@@ -221,6 +221,7 @@ public class LevelupControl : MonoBehaviour {
             addMessageBox("Failed", "Try again later.");
         }else{
             SingeltonBase<GameManager>.Instance.profileResponse = Response;
+            PlayerManager.Instance.updateData();
             JSONNode jsonResponse = JSON.Parse(Response);
 
             usersAttackValue.text = (string)jsonResponse["attack_skill"];

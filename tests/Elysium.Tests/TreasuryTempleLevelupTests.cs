@@ -102,6 +102,8 @@ public class TreasuryTempleLevelupTests
         Assert.Equal(new[] { "4", "13", "110", "10", "1" }, new[] { "usersDefenseValue", "usersIntellectValue", "usersHealthValue", "usersEnergyValue", "pointsRemainingValue" }
             .Select(l => Game.Label(shows[1], Levelup + l)));
         Assert.Equal(new[] { "Assigning Skill Points / You need 2 or more skill points to increase your energy" }, Game.Messages(shows[1]));
+        Assert.Equal("60/110", Game.Label(shows[1], Health));
+        Assert.Equal("10/13", Game.Label(shows[1], "GameRoot/HeaderPanel/Header/playerIntellect"));
         Assert.Equal(new[] { "5", "0" }, new[] { "usersAttackValue", "pointsRemainingValue" }.Select(l => Game.Label(shows[2], Levelup + l)));
         Assert.Equal(5, shows[2].Split('\n').Count(line => line.StartsWith(Levelup) && line.EndsWith("IncrementImg texture= [disabled]")));
 
