@@ -61,8 +61,6 @@ public class TempleControl : MonoBehaviour {
 
 	public void healReport(string Response)
 	{
-		JSONNode N = JSONNode.Parse(Response);
-		
 		itemFactory.removeLoadingView();
 		
 		if (Response == null || Response.Length < 1)
@@ -70,6 +68,7 @@ public class TempleControl : MonoBehaviour {
 			return;
 		}
 		
+		JSONNode N = JSONNode.Parse(Response);
 		string healCost = (string)N["cost"];
 
 		transform.Find("ScrollViewTemple").Find("goldAmount").GetComponent<UILabel>().text = healCost;
@@ -78,8 +77,6 @@ public class TempleControl : MonoBehaviour {
 	
 	public void healTransactReport(string Response)
 	{
-		JSONNode N = JSONNode.Parse(Response);
-		
 		itemFactory.removeLoadingView();
 		
 		if (Response == null || Response.Length < 1)
@@ -88,6 +85,7 @@ public class TempleControl : MonoBehaviour {
 			return;
 		}
 
+			JSONNode N = JSONNode.Parse(Response);
 			string healCost = (string)N["cost"];
 
 			GameManager.Instance.profileResponse = Response;

@@ -21,6 +21,7 @@ public class TreasuryControl : MonoBehaviour
     {
 		itemFactory = GameObject.Find("_UIItemFactoryManager").gameObject.GetComponent<UIItemFactory>();
 		Rest = GameObject.Find("controller").GetComponent<RestAPICaller>();
+		settingsParse = GameObject.Find("controller").GetComponent<SettingsParser>();
 		setControls(MainManager.Instance.screen.parseScreen("treasury_scene", "treasury_scene"), MainManager.Instance.skin);
     }
 
@@ -88,7 +89,7 @@ public class TreasuryControl : MonoBehaviour
                 {
                 addMessageBox("Deposit Too Small", errorMsgMinDeposit);
                 }
-                else if (goldLong && profileGold < long.Parse(minDeposit))
+                else if (goldLong && profileGold < depositValue)
                 {
                 addMessageBox("Invalid Deposit", errorMsgInvalidDeposit);
                 }
@@ -159,9 +160,9 @@ public class TreasuryControl : MonoBehaviour
         string errorMsg = "Gold deposit was successful.";
         itemFactory.removeLoadingView();
 
-        if (Response == null && Response.Length < 1)
+        if (Response == null || Response.Length < 1)
         {
-            if (JSONNode.Parse(Response)["profile"].ToString().Equals(string.Empty))
+            if (string.IsNullOrEmpty(Response) || JSONNode.Parse(Response)["profile"].ToString().Equals(string.Empty))
             {
                 itemFactory.addMessageBox(settingsParse.getString("quest_transaction_failed"), settingsParse.getString("quest_transaction_failed_message"));
             }
@@ -187,10 +188,10 @@ public class TreasuryControl : MonoBehaviour
         string errorMsg = "Withdraw was successful.";
         itemFactory.removeLoadingView();
 
-        if (Response == null && Response.Length < 1)
+        if (Response == null || Response.Length < 1)
         {
 
-            if (JSONNode.Parse(Response)["profile"].ToString().Equals(string.Empty))
+            if (string.IsNullOrEmpty(Response) || JSONNode.Parse(Response)["profile"].ToString().Equals(string.Empty))
             {
                 itemFactory.addMessageBox(settingsParse.getString("quest_transaction_failed"), settingsParse.getString("quest_transaction_failed_message"));
             }

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace Elysium.Tests;
@@ -10,7 +11,12 @@ public static class Game
 {
     static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
     static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-    internal static readonly Lazy<string> Server = new Lazy<string>(StartServer);
+    internal static readonly Lazy<string> Server = new Lazy<string>(() =>
+    {
+        var server = StartServer(out string url);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+        return url;
+    });
 
     // The game in this test process, for what a test must call itself; tests that use it share the [Collection("in-process")].
     internal static readonly Lazy<UnityEngine.Player> InProcess = new Lazy<UnityEngine.Player>(() =>
@@ -27,27 +33,26 @@ public static class Game
         return Path.Combine(Root, project, "bin", Config, "net10.0", name);
     }
 
-    static string StartServer()
+    static Process StartServer(out string url)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        string url = "http://127.0.0.1:" + port;
+        url = "http://127.0.0.1:" + port;
         var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Output("stubs/GameServer", "GameServer.dll")}\" --urls {url}")
         {
             RedirectStandardOutput = true,
             UseShellExecute = false,
         });
         server.BeginOutputReadLine();
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
         using var client = new HttpClient();
         for (int i = 0; i < 100; i++)
         {
             try
             {
                 client.GetAsync(url + "/up.png").Wait();
-                return url;
+                return server;
             }
             catch (AggregateException)
             {
@@ -65,8 +70,7 @@ public static class Game
         return path;
     }
 
-    // Plays the commands on the device and returns what each `show` printed, in order.
-    public static List<string> Play(string device, params string[] commands)
+    static Process StartGame(string device, string server)
     {
         var info = new ProcessStartInfo("dotnet", $"\"{Output("example", "Example.dll")}\"")
         {
@@ -76,20 +80,77 @@ public static class Game
             UseShellExecute = false,
         };
         info.Environment["UNITY_PERSISTENT_DATA_PATH"] = device;
-        info.Environment["http_proxy"] = Server.Value;
+        info.Environment["http_proxy"] = server;
         info.Environment["UNITY_LOG"] = "0";
-        using var game = Process.Start(info);
-        game.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
-        game.StandardInput.Close();
-        var stderr = game.StandardError.ReadToEndAsync();
-        string output = game.StandardOutput.ReadToEnd();
-        game.WaitForExit();
+        var game = Process.Start(info);
+        game.StandardError.ReadToEndAsync();
+        return game;
+    }
+
+    // What each `show` in the output printed, in order, with no script error among them.
+    static List<string> Shows(string output)
+    {
         var shows = Regex.Split(output, "^(?=controller$)", RegexOptions.Multiline).Skip(1).ToList();
         foreach (string show in shows)
         {
             Assert.DoesNotMatch("(?m)^ERROR ", show);
         }
         return shows;
+    }
+
+    // Plays the commands on the device and returns what each `show` printed, in order.
+    public static List<string> Play(string device, params string[] commands)
+    {
+        using var game = StartGame(device, Server.Value);
+        game.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+        game.StandardInput.Close();
+        string output = game.StandardOutput.ReadToEnd();
+        game.WaitForExit();
+        return Shows(output);
+    }
+
+    // A new device's game on a server stand-in of its own, played a few commands at a time, whose network can be lost.
+    public sealed class Offline : IDisposable
+    {
+        readonly Process server;
+        readonly Process game;
+
+        public Offline()
+        {
+            server = StartServer(out string url);
+            game = StartGame(NewDevice(), url);
+        }
+
+        // Plays the commands and returns what each `show` printed; the player answers the unknown command `end` at once, after them.
+        public List<string> Play(params string[] commands)
+        {
+            game.StandardInput.Write(string.Join("\n", commands) + "\nend\n");
+            game.StandardInput.Flush();
+            var output = new StringBuilder();
+            string line;
+            while ((line = game.StandardOutput.ReadLine()) != null && line != "unknown command end")
+            {
+                output.Append(line).Append('\n');
+            }
+            return Shows(output.ToString());
+        }
+
+        // The server is gone: each call from now on fails as it does without a network.
+        public void LoseTheNetwork()
+        {
+            server.Kill();
+            server.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            game.StandardInput.Write("quit\n");
+            game.WaitForExit();
+            if (!server.HasExited)
+            {
+                server.Kill();
+            }
+        }
     }
 
     public const string Welcome = "GameRoot/WelcomeScreenPanel(Clone)/";

@@ -69,6 +69,18 @@ public class TreasuryTempleLevelupTests
     }
 
     [Fact]
+    public void DepositAndWithdrawFailWithoutTheNetwork()
+    {
+        using var game = new Game.Offline();
+        string before = game.Play(Game.Join(Game.LogIn("Hector"), new[] { "click GameRoot/MainMenuPanel(Clone)/mm_treasury" }, Deposit("100"), new[] { Ok, "show" }))[0];
+        game.LoseTheNetwork();
+        var shows = game.Play(Game.Join(Deposit("100"), new[] { "show", Ok }, Withdraw("10"), new[] { "show" }));
+        Assert.All(shows, show => Assert.Equal(new[] { "Transaction Failed / Unable to complete the transaction. Please try again." }, Game.Messages(show)));
+        Assert.Equal(Game.Label(before, Treasury + "goldBalance"), Game.Label(shows[1], Treasury + "goldBalance"));
+        Assert.Equal(Game.Label(before, Gold), Game.Label(shows[1], Gold));
+    }
+
+    [Fact]
     public void HealPaysTheCostAndRestoresHealth()
     {
         var shows = Game.Play(Game.NewPlayer("Bank5"), "click GameRoot/MainMenuPanel(Clone)/mm_temple", "show",
