@@ -230,11 +230,11 @@ public class BattleResultsControl : MonoBehaviour {
 				}
 	}
 	private void attackResponse(string response) {
-		UnityEngine.MonoBehaviour.Destroy (this.rivalView);
-		JSONNode getAttackResponse = response == null ? null : JSONNode.Parse(response);
-		if(response == null) {
+		JSONNode getAttackResponse = string.IsNullOrEmpty(response) ? null : JSONNode.Parse(response);
+		if(string.IsNullOrEmpty(response)) {
 			SingeltonBase <MainManager>.Instance.itemFactory.addMessageBox(SingeltonBase <MainManager>.Instance.settingsParser.getString("rival_transaction_failed"), SingeltonBase <MainManager>.Instance.settingsParser.getString("rival_transaction_failed_message_1"));
 		} else {
+			UnityEngine.MonoBehaviour.Destroy (this.rivalView);
 			string error = getAttackResponse["error_message"];
 			if(error != null) {
 				SingeltonBase <MainManager>.Instance.itemFactory.addMessageBox(SingeltonBase <MainManager>.Instance.settingsParser.getString("rival_transaction_failed"), error);

@@ -203,18 +203,18 @@ public class ProfileBattlesControl : MonoBehaviour
         Debug.Log("RESPONSE " + response);
         SingeltonBase<GameManager>.Instance.BattleScreenProfilePanel = true;
 
+        if (string.IsNullOrEmpty(response))
+        {
+            itemFactory.addMessageBox(settingsParser.getString("rival_transaction_failed"), settingsParser.getString("rival_transaction_failed_message_1"));
+            return;
+        }
+
         var results = JSONNode.Parse(response);
         Debug.Log("Attack Response : " + results.ToString());
 
         PlayerManager.Instance.joinPoll(response);
 
         Header.updateData();
-
-        if (response == null)
-        {
-            itemFactory.addMessageBox(settingsParser.getString("rival_transaction_failed"), settingsParser.getString("rival_transaction_failed_message_1"));
-            return;
-        }
 
         string errorMessage = results["error_message"];
 

@@ -139,6 +139,22 @@ public class ProfileTests
     }
 
     [Fact]
+    public void AttackWithoutTheNetworkFailsAndKeepsTheScreen()
+    {
+        using var game = new Game.Offline();
+        string show = game.Play(Game.Join(Game.LogIn("Hector"), new[] { Open, Tab("profileBattlesBtn"), "show" }))[0];
+        string id = Regex.Match(show, "(?m)^" + Regex.Escape(Battles) + "ScrollView/(\\d+)/\\w+ \\[button\\]").Groups[1].Value;
+        game.Play("click " + Battles + "ScrollView/" + id, "click " + Record + "attackBack");
+        game.LoseTheNetwork();
+        var shows = game.Play("click " + Results + "attackAgainButton", "show", "click GameRoot/MessageBoxItem(Clone)/Button",
+            "click " + Results + "backButton", "click " + Record + "attackBack", "show");
+        Assert.All(shows, s => Assert.Equal(new[] { "Attack Failed / Unable to attack this rival. Please try again." }, Game.Messages(s)));
+        Assert.Contains("\n" + Results + "backButton texture= [button]", shows[0]);
+        Assert.DoesNotContain(Results, shows[1]);
+        Assert.Contains("\n" + Record + "attackBack", shows[1]);
+    }
+
+    [Fact]
     public void WritingOnAWallShowsAfterTheRepoll()
     {
         string device = Game.NewPlayer("Prof6");
