@@ -337,7 +337,7 @@ public class QuestControl : MonoBehaviour
 
                     if (createNode1[i]["property_req"].Count > 0)
                     {
-                        string[] questPropReqImages = createNode1[i]["property_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                        string[] questPropReqImages = createNode1[i]["property_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
                         Transform QuestRequiresTemplateMainBox = dd.transform.Find("QuestRequires");
 
                         if (QuestRequiresTemplateMainBox != null)
@@ -350,19 +350,20 @@ public class QuestControl : MonoBehaviour
                                     {
                                         if (createNode1[i]["property_req"][j][0].ToString().Equals(createNode1[i]["unowned_property"][k].ToString()))
                                         {
-                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(k.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + questPropReqImages[j], createNode1[i]["property_req_name"][j]));
-                                            QuestRequiresTemplateMainBox.Find(k.ToString()).Find("RedOut").GetComponent<UITexture>().mainTexture = skin.getImageByName("RedOut");
-                                            QuestRequiresTemplateMainBox.Find(k.ToString()).Find("RedOut").gameObject.SetActive(true);
-                                            QuestRequiresTemplateMainBox.Find(k.ToString()).gameObject.SetActive(true);
+                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + questPropReqImages[j], createNode1[i]["property_req_name"][j]));
+                                            QuestRequiresTemplateMainBox.Find(j.ToString()).Find("RedOut").GetComponent<UITexture>().mainTexture = skin.getImageByName("RedOut");
+                                            QuestRequiresTemplateMainBox.Find(j.ToString()).Find("RedOut").gameObject.SetActive(true);
+                                            QuestRequiresTemplateMainBox.Find(j.ToString()).gameObject.SetActive(true);
                                             if (int.Parse(createNode1[i]["property_req"][j][1]) > 1)
                                             {
-                                                QuestRequiresTemplateMainBox.transform.Find(k.ToString()).Find("unownedPropertyCount").gameObject.SetActive(true);
-                                                QuestRequiresTemplateMainBox.transform.Find(k.ToString()).Find("unownedPropertyCount").GetComponent<UILabel>().text = "X" + createNode1[i]["property_req"][j][1];
+                                                QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").gameObject.SetActive(true);
+                                                QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").GetComponent<UILabel>().text = "X" + createNode1[i]["property_req"][j][1];
                                             }
+                                            break;
                                         }
                                         else
                                         {
-                                            QuestRequiresTemplateMainBox.Find(k.ToString()).Find("RedOut").gameObject.SetActive(false);
+                                            QuestRequiresTemplateMainBox.Find(j.ToString()).Find("RedOut").gameObject.SetActive(false);
                                         }
 
                                     }
@@ -386,7 +387,7 @@ public class QuestControl : MonoBehaviour
                         }
                     }
 
-                    string[] questRewardGearImages = createNode1[i]["reward_gear_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                    string[] questRewardGearImages = createNode1[i]["reward_gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
                     if (createNode1[i]["reward_gear_names"].Count > 0)
                     {
@@ -407,7 +408,7 @@ public class QuestControl : MonoBehaviour
                     if (createNode1[i]["gear_req"].Count > 0)
                     {
 
-                        string[] questGearImages = createNode1[i]["gear_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                        string[] questGearImages = createNode1[i]["gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
                         Transform QuestRequiresTemplateMainBox = dd.transform.Find("QuestRequires");
 
                         if (QuestRequiresTemplateMainBox != null)
@@ -593,9 +594,9 @@ public class QuestControl : MonoBehaviour
                         GameObject templateItemBar = NGUITools.AddChild(templateDetailItemTemplate, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-                        string[] sRewardImages = questMainJson[i]["reward_gear_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                        string[] sRewardImages = questMainJson[i]["reward_gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
-                        string[] sGearImages = questMainJson[i]["gear_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                        string[] sGearImages = questMainJson[i]["gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
                         templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
 
@@ -642,7 +643,7 @@ public class QuestControl : MonoBehaviour
                         GameObject templateItemBar = NGUITools.AddChild(templateDetailItemTemplate, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-                        string[] sRewardImages = questMainJson[i]["property_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                        string[] sRewardImages = questMainJson[i]["property_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
 
                         templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
@@ -660,14 +661,14 @@ public class QuestControl : MonoBehaviour
                         if (questMainJson[i]["unowned_property"].Count > 0)
                         {
 
-                            for (int k = 0; k < questMainJson[i]["property_req"].Count; k++)
+                            for (int k = 0; k < questMainJson[i]["unowned_property"].Count; k++)
                             {
-                                Debug.Log("unowned property :::::::: : " + questMainJson[i]["unowned_property"][k] + " owned property : " + questMainJson[i]["property_req"][k][0]);
-                                if (questMainJson[i]["unowned_property"][k] != null && ((string)questMainJson[i]["unowned_property"][k]).CompareTo((string)questMainJson[i]["property_req"][k][0]) == 0)
+                                Debug.Log("unowned property :::::::: : " + questMainJson[i]["unowned_property"][k] + " owned property : " + questMainJson[i]["property_req"][j][0]);
+                                if (questMainJson[i]["unowned_property"][k] != null && ((string)questMainJson[i]["unowned_property"][k]).CompareTo((string)questMainJson[i]["property_req"][j][0]) == 0)
                                 {
-                                    if (int.Parse(questMainJson[i]["property_req"][k][1]) > 1)
+                                    if (int.Parse(questMainJson[i]["property_req"][j][1]) > 1)
                                     {
-                                        templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "To complete this quest, you need " + questMainJson[i]["property_req"][k][1] + " of these properties.";
+                                        templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "To complete this quest, you need " + questMainJson[i]["property_req"][j][1] + " of these properties.";
                                         skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
@@ -678,6 +679,12 @@ public class QuestControl : MonoBehaviour
                                         templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "You need to own this property for this quest.";
                                         skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
                                     }
+                                    break;
+                                }
+                                else
+                                {
+                                    templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "You own this required property.";
+                                    skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
                                 }
                             }
                         }
@@ -713,7 +720,7 @@ public class QuestControl : MonoBehaviour
 
 
 
-                        string[] sGearImages = questMainJson[i]["gear_images"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+                        string[] sGearImages = questMainJson[i]["gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
                         templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
 
@@ -737,11 +744,11 @@ public class QuestControl : MonoBehaviour
                                 for (int l = 0; l < questMainJson[i]["unowned_gear"].Count; l++)
                                 {
 
-                                    if (((string)questMainJson[i]["unowned_gear"][l]).CompareTo((string)questMainJson[i]["gear_req"][k][0]) == 0)
+                                    if (((string)questMainJson[i]["unowned_gear"][l]).CompareTo((string)questMainJson[i]["gear_req"][j][0]) == 0)
                                     {
-                                        if (int.Parse(questMainJson[i]["gear_req"][k][1]) > 1)
+                                        if (int.Parse(questMainJson[i]["gear_req"][j][1]) > 1)
                                         {
-                                            templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "To complete this quest, you need " + questMainJson[i]["gear_req"][k][1] + " of these gears.";
+                                            templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "To complete this quest, you need " + questMainJson[i]["gear_req"][j][1] + " of these gears.";
                                             skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
                                         }
                                         else
@@ -749,6 +756,7 @@ public class QuestControl : MonoBehaviour
                                             templateItemBar.transform.Find("questItemBarDescription").GetComponent<UILabel>().text = "You need 1 of these gears for this quest.";
                                             skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
                                         }
+                                        break;
                                     }
                                     else
                                     {
@@ -1055,7 +1063,7 @@ public class QuestControl : MonoBehaviour
             GameObject templateItemBar = NGUITools.AddChild(transform.Find("QuestSuccessScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-            string[] sRewardImages = rewards["reward_gear_image"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+            string[] sRewardImages = rewards["reward_gear_image"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
             templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
 
@@ -1104,7 +1112,7 @@ public class QuestControl : MonoBehaviour
             GameObject templateItemBar = NGUITools.AddChild(transform.Find("QuestSuccessScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-            string[] sRewardImages = gear["reward_gear_image"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+            string[] sRewardImages = gear["reward_gear_image"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
             templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
 
@@ -1153,7 +1161,7 @@ public class QuestControl : MonoBehaviour
             GameObject templateItemBar = NGUITools.AddChild(transform.Find("QuestSuccessScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-            string[] sRewardImages = Rare_gear["rare_gear_image"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+            string[] sRewardImages = Rare_gear["rare_gear_image"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
             templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
 
@@ -1203,7 +1211,7 @@ public class QuestControl : MonoBehaviour
             GameObject templateItemBar = NGUITools.AddChild(transform.Find("QuestSuccessScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-            string[] sRewardImages = mastery["reward_mastery_image"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+            string[] sRewardImages = mastery["reward_mastery_image"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
             templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
 
@@ -1252,7 +1260,7 @@ public class QuestControl : MonoBehaviour
             GameObject templateItemBar = NGUITools.AddChild(transform.Find("QuestSuccessScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestDetailItemBar"));
 
 
-            string[] sRewardImages = mastery["reward_gear_image"].ToString().Split(new string[] { "," }, StringSplitOptions.None);
+            string[] sRewardImages = mastery["reward_gear_image"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
             templateItemBar.transform.Find("questItemBar").GetComponent<UITexture>().mainTexture = skin.getImage(screenNameGear, "background");
             templateItemBar.transform.Find("questItemBarTitle").GetComponent<UILabel>().text = rewardMasteryGold + " GOLD for Mastery";

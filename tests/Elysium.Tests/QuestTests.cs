@@ -69,6 +69,20 @@ public class QuestTests
         Assert.Contains("\n" + Quests + "QuestItemScroller/Q_0002/beginButton texture= [disabled]", shows[1]);
         Assert.Contains("\n" + Quests + "QuestItemScroller/Q_0003/beginButton texture= [disabled]", shows[1]);
         Assert.Contains("\n" + Quests + "QuestDetailScroller/Q_0003/detailsBar/questDetailsBeginButton texture= [disabled]", shows[2]);
+
+        // a new player owns a Farm and a Pugio: each requirement shows whether it is owned, with its own image
+        shows = Game.Play(Game.NewPlayer("Quest2"), "click GameRoot/MainMenuPanel(Clone)/mm_quests", "click " + Quests + "QuestItemCategoryScroller/Erebos/Erebos",
+            "show", "click " + Quests + "QuestItemScroller/Q_0008/questTabBar", "show", "click GameRoot/FooterPanel/Footer/footerQuest",
+            "click " + Quests + "QuestItemCategoryScroller/Tartarus/Tartarus", "click " + Quests + "QuestItemScroller/Q_0010/questTabBar", "show");
+        Assert.Contains("\n" + Quests + "QuestItemScroller/Q_0008/QuestRequires/0/RedOut", shows[0]);
+        Assert.DoesNotContain("\n" + Quests + "QuestItemScroller/Q_0008/QuestRequires/1/RedOut", shows[0]);
+        foreach (var (show, quest, name, image, description) in new[] {
+            (shows[1], "Q_0008", "Olive Grove", "olive_grove.png", "You need to own this property for this quest."), (shows[1], "Q_0008", "Farm", "farm.png", "You own this required property."),
+            (shows[2], "Q_0010", "Spear", "spear.png", "To complete this quest, you need 2 of these gears."), (shows[2], "Q_0010", "Pugio", "pugio.png", "You own this required gear.") })
+        {
+            string row = Quests + "QuestDetailScroller/" + quest + "/QuestDetailItemBar(Clone)/";
+            Assert.Contains("\n" + row + "questItemBarTitle \"" + name + "\"\n" + row + "questItemBarDescription \"" + description + "\"\n" + row + "questItemBarImage texture=" + image + "\n", show);
+        }
     }
 
     // A game whose commands the test writes as it goes, on the server stand-in Game.Play uses.
