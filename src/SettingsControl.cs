@@ -195,6 +195,11 @@ public class SettingsControl : MonoBehaviour
 		if(response != null && response != string.Empty)
 		{
 			Debug.Log("Notification Updated : "+response);
+			JSONNode profileNode = JSONNode.Parse(GameManager.Instance.profileResponse);
+			JSONNode notifications = JSONNode.Parse(response);
+			profileNode["battle_notifications"] = notifications["battle_notifications"];
+			profileNode["message_notifications"] = notifications["message_notifications"];
+			GameManager.Instance.profileResponse = profileNode.ToString();
 		}
 	}
 

@@ -31,12 +31,13 @@ public class SettingsTests
         Assert.Contains(battle + "off", show);
         Assert.Contains(messages + "on", show);
 
-        show = Game.Play(device, OpenSettings, "show", "click " + Scroll + "MessagesOnOff")[0];
+        show = Game.Play(device, OpenSettings, "show", "click " + Scroll + "MessagesOnOff", "click " + Scroll + "BattleOnOff")[0];
         Assert.Contains(battle + "off", show);
         Assert.Contains(messages + "on", show);
 
+        // the battle switch sends the messages switch as it was just set, not as the game started with it
         show = Game.Play(device, OpenSettings, "show")[0];
-        Assert.Contains(battle + "off", show);
+        Assert.Contains(battle + "on", show);
         Assert.Contains(messages + "off", show);
     }
 
