@@ -143,7 +143,7 @@ public class CreateCharacterControl : MonoBehaviour
         {
             welScreen.tryValidWithMessage(welScreen.userNameValid(nameField.GetComponent<UIInput>().value),
                 "Invalid Username", "Please enter a valid Username", this.gameObject);
-            welScreen.tryValidWithMessage(welScreen.userNameValid(emailField.GetComponent<UIInput>().value),
+            welScreen.tryValidWithMessage(welScreen.userEmailValid(emailField.GetComponent<UIInput>().value),
                 "Invalid Email", "Please enter a valid Email", this.gameObject);
             welScreen.tryValidWithMessage(welScreen.passValid(pass1Field.GetComponent<UIInput>().value, pass2Field.GetComponent<UIInput>().value),
                 "Invalid Password", "Please enter a valid Password", this.gameObject);

@@ -770,7 +770,8 @@ public partial class GearManager : MonoBehaviour
         var json1 = JSONNode.Parse(str);
         var root = UIButton.current.transform.parent.gameObject;
         var amount = root.transform.Find("amountField").Find("depositLabel").GetComponent<UILabel>().text;
-        if (long.Parse(amount) > 0)
+        long count;
+        if (long.TryParse(amount, out count) && count > 0)
         {
             var gears = PlayerManager.Instance.getGears();
             var gearName = root.transform.Find("itemName").GetComponent<UILabel>().text;
@@ -887,6 +888,7 @@ public partial class GearManager : MonoBehaviour
             case "Loot":
                 gearButton = "loot";
                 Debug.Log("Loot Button " + gearButton);
+                gameObjectTemp = transform.Find("ScrollView").gameObject;
                 break;
         }
 
@@ -918,7 +920,7 @@ public partial class GearManager : MonoBehaviour
                                 number = "0";
 
                             Debug.Log("Count Found %%%%%%%%%%%%%%%%%% " + number + "  name : " +
-                                                                   gameObjectTemp.transform.Find(gears[i]).name);
+                                                                   gameObjectTemp.transform.Find(gears[i]["name"]).name);
 
                             Debug.Log(" Gear Button " + gearButton +
                                       gameObjectTemp.transform

@@ -56,7 +56,7 @@ public class PropertiesControl : MonoBehaviour
 		if (ts3.TotalSeconds >= 0) {
 			min = (starttime / 60);
 			sec = (starttime % 60);
-			timeRemaining.text = "Time Remaining: " + string.Format ("{00:00}:{1:00}", ts3.Minutes, ts3.Seconds);
+			timeRemaining.text = "Time Remaining: " + string.Format ("{00:00}:{1:00}", (int)ts3.TotalMinutes, ts3.Seconds);
 			starttime = (ts3.TotalSeconds);
 		} else {
 			JSONNode profileResponseJson = JSON.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
