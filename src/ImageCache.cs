@@ -322,6 +322,10 @@ public class ImageCache : MonoBehaviour
     {
         for (int i = 0; i < totalImages; i++)
         {
+            if (ic_ImageNames[i] != imageName)
+            {
+                continue;
+            }
 
             string filePath = imageType + "/" + ic_ImageNames[i];
 
@@ -333,6 +337,7 @@ public class ImageCache : MonoBehaviour
             if (System.IO.File.Exists(Application.persistentDataPath + "/" + resolution[selectedResolution] + "/" + ic_ImageNames[i]))
             {
                 downloadedImages++;
+                callback.Invoke(ic_ImageNames[i]);
             }
             else
             {
@@ -344,7 +349,7 @@ public class ImageCache : MonoBehaviour
 
     IEnumerator startDownload(string url, string name, DelegateManager.ResponseDelegate callback)
     {									
-		www = new WWW(url);		
+		WWW www = new WWW(url);		
 		while (www.progress < 1) {               
             fileProgress = www.progress;
             yield return new WaitForSeconds(0.10f);	                       
@@ -359,7 +364,7 @@ public class ImageCache : MonoBehaviour
 
     IEnumerator startDownload(string url, string name)
     {
-        www = new WWW(url);
+        WWW www = new WWW(url);
         while (www.progress < 1)
         {
             fileProgress = www.progress;
@@ -381,10 +386,11 @@ public class ImageCache : MonoBehaviour
 
         string path = Application.persistentDataPath + "/" + resolution[selectedResolution] + "/" + name;
         
-        if (url.bytes.Length != 0) {  
+        if (url.error == null && url.bytes.Length != 0) {  
 			File.WriteAllBytes(path, url.bytes);	
             downloadedImages++;
 			} else {
+				Debug.Log("Image download failed: " + name + " " + url.error);
 			}
 
         url = null;

@@ -69,6 +69,28 @@ public class PiecesTests
     }
 
     [Fact]
+    public void OneImageDownloadsThatImageAndCallsBack()
+    {
+        Player unity = Unity.Value;
+        ImageCache cache = UnityEngine.Object.FindObjectOfType<ImageCache>();
+        string back = Path.Combine(Application.persistentDataPath, "720x1080", "Back.png");
+        string next = Path.Combine(Application.persistentDataPath, "720x1080", "Next.png");
+        byte[] art = File.ReadAllBytes(next);
+        File.Delete(back);
+        File.Delete(next);
+        var ready = new List<string>();
+        cache.downloadImage("Back.png", "720x1080/skin", ready.Add);
+        unity.RunUntilIdle();
+        bool nextFetched = File.Exists(next);
+        File.WriteAllBytes(next, art);
+        cache.downloadImage("Back.png", "720x1080/skin", ready.Add);
+        unity.RunUntilIdle();
+        Assert.Equal(new[] { "Back.png", "Back.png" }, ready);
+        Assert.True(File.Exists(back));
+        Assert.False(nextFetched);
+    }
+
+    [Fact]
     public void EmailSmsAndDataReachTheNativePlugIn()
     {
         _ = Unity.Value;
