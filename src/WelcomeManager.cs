@@ -352,7 +352,7 @@ public class SkinParser : MonoBehaviour{
     public void setButton(GameObject mButton, string sButtonName, string sItemName) {
         JSONNode item = getItem(sItemName);
         mButton.GetComponent<UILabel>().text = sButtonName;
-        mButton.GetComponent<UITexture>().mainTexture = getImage(item, sButtonName);
+        mButton.GetComponent<UITexture>().mainTexture = getImage(sItemName, sButtonName);
     }
 
     private JSONNode getItem(string itemName) {
@@ -383,7 +383,7 @@ public class SkinParser : MonoBehaviour{
     public string getImageName(JSONNode itemType, string imageName) {
         string imgName = getString(itemType, imageName);
 
-        if (imageName.Length == 0) {return null;}
+        if (string.IsNullOrEmpty(imgName)) {return null;}
         else {return userDocumentFolder() + imgName + extension; }
     }
 
@@ -439,8 +439,8 @@ public class SkinParser : MonoBehaviour{
         return array[index];
     }
 
-    private int getFloatFromArray(JSONNode jObject, int index) {
-        int num = jObject[index].AsInt;
+    private float getFloatFromArray(JSONNode jObject, int index) {
+        float num = jObject[index].AsFloat;
         return num;
     }
 

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Runtime.InteropServices;
+using SimpleJSON;
 using UnityEngine;
 
 namespace Elysium.Tests;
@@ -66,6 +67,15 @@ public class PiecesTests
         Assert.Equal("Pcs army code", GUIUtility.systemCopyBuffer);
 
         Assert.Equal("noithing", UnityUrlPlugin.getUrl());
+
+        SkinParser skin = GameObject.Find("controller").GetComponent<SkinParser>();
+        var button = new GameObject("pcsButton");
+        skin.setButton(button, "login_image", "welcome_screen");
+        Assert.Equal(1, button.GetComponent<UITexture>().mainTexture.width);
+        Assert.Null(skin.getImage("welcome_screen", "pcs_image"));
+        skin.skinJson["pcs_item"]["pcs_color"] = JSON.Parse("[0.5,0.25,1]");
+        skin.setLabel(button, "pcs_item", "pcs");
+        Assert.Equal(new Color(0.5f, 0.25f, 1f), button.GetComponent<UILabel>().color);
     }
 
     [Fact]
