@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using SimpleJSON;
 /// <summary>
 /// Header manager.
@@ -101,10 +102,10 @@ public class HeaderManager: MonoBehaviour
         // Change gauge values
         if (!json["intellect"].ToString().Equals(json["max_intellect"].ToString()))
         {
-            if (float.Parse((string)json["timers"]["intellect_seconds_left"]) > 0)
+            if (float.Parse((string)json["timers"]["intellect_seconds_left"], CultureInfo.InvariantCulture) > 0)
             {
-                int cycle = (int)float.Parse((string)json["timers"]["intellect_cycle_seconds"]);
-                float intellect_seconds_left = float.Parse((string)json["timers"]["intellect_seconds_left"]);
+                int cycle = (int)float.Parse((string)json["timers"]["intellect_cycle_seconds"], CultureInfo.InvariantCulture);
+                float intellect_seconds_left = float.Parse((string)json["timers"]["intellect_seconds_left"], CultureInfo.InvariantCulture);
                 float time = getCycleRemaining(intellect_seconds_left);
 
                 float updatedGauge = updateGauge(time, cycle);
@@ -120,10 +121,10 @@ public class HeaderManager: MonoBehaviour
         // Change gauge values
         if (!json["health"].ToString().Equals(json["max_health"].ToString()))
         {
-            if (float.Parse((string)json["timers"]["health_seconds_left"]) > 0)
+            if (float.Parse((string)json["timers"]["health_seconds_left"], CultureInfo.InvariantCulture) > 0)
             {
-                int cycle = (int)float.Parse((string)json["timers"]["health_cycle_seconds"]);
-                float health_seconds_left = float.Parse((string)json["timers"]["health_seconds_left"]);
+                int cycle = (int)float.Parse((string)json["timers"]["health_cycle_seconds"], CultureInfo.InvariantCulture);
+                float health_seconds_left = float.Parse((string)json["timers"]["health_seconds_left"], CultureInfo.InvariantCulture);
                 float time = getCycleRemaining(health_seconds_left);
 
                 float updatedGauge = updateGauge(time, cycle);
@@ -136,10 +137,10 @@ public class HeaderManager: MonoBehaviour
             healthGuage.GetComponent<UIProgressBar>().value = 1.0f;
         }
 
-        if (float.Parse((string)json["timers"]["gold_seconds_left"]) > 0)
+        if (float.Parse((string)json["timers"]["gold_seconds_left"], CultureInfo.InvariantCulture) > 0)
         {
-            int cycle = (int)float.Parse((string)json["timers"]["gold_cycle_seconds"]);
-            float gold_seconds_left = float.Parse((string)json["timers"]["gold_seconds_left"]);
+            int cycle = (int)float.Parse((string)json["timers"]["gold_cycle_seconds"], CultureInfo.InvariantCulture);
+            float gold_seconds_left = float.Parse((string)json["timers"]["gold_seconds_left"], CultureInfo.InvariantCulture);
             float time = getCycleRemaining(gold_seconds_left);
 
             float updatedGauge = updateGauge(time, cycle);
@@ -148,8 +149,8 @@ public class HeaderManager: MonoBehaviour
             {
                 Debug.Log("Show dialogue box");
 
-                if(float.Parse((string)json["gold"]) < float.Parse((string)json["upkeep"]) &&
-                   float.Parse((string)json["income"]) < float.Parse((string)json["upkeep"])){
+                if(float.Parse((string)json["gold"], CultureInfo.InvariantCulture) < float.Parse((string)json["upkeep"], CultureInfo.InvariantCulture) &&
+                   float.Parse((string)json["income"], CultureInfo.InvariantCulture) < float.Parse((string)json["upkeep"], CultureInfo.InvariantCulture)){
                 
                     Debug.Log("Show dialogue box");
 
@@ -169,10 +170,10 @@ public class HeaderManager: MonoBehaviour
         {
             Debug.Log("TRUE...!");
 
-            if (float.Parse((string)json["timers"]["energy_seconds_left"]) > 0)
+            if (float.Parse((string)json["timers"]["energy_seconds_left"], CultureInfo.InvariantCulture) > 0)
             {
-                int cycle = (int)float.Parse((string)json["timers"]["energy_cycle_seconds"]);
-                float energy_seconds_left = float.Parse((string)json["timers"]["energy_seconds_left"]);
+                int cycle = (int)float.Parse((string)json["timers"]["energy_cycle_seconds"], CultureInfo.InvariantCulture);
+                float energy_seconds_left = float.Parse((string)json["timers"]["energy_seconds_left"], CultureInfo.InvariantCulture);
                 float time = getCycleRemaining(energy_seconds_left);
 
                 float updatedGauge = updateGauge(time, cycle);
