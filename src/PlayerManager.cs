@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using MiniJSON;
 using SimpleJSON;
@@ -153,8 +154,8 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 					citizens = N ["citizens"]["citizens"];
 				}
 				
-				if (!N ["citizens"]["requests"].Equals(citizenRequests) ||
-				    !N ["citizens"]["responses"].Equals(citizenResponses)){
+				if (citizenRequests == null || !N ["citizens"]["requests"].ToString().Equals(citizenRequests.ToString()) ||
+				    citizenResponses == null || !N ["citizens"]["responses"].ToString().Equals(citizenResponses.ToString())){
 					
 					if (!N ["citizens"]["requests"].Equals(citizenRequests)){
 						citizenRequests = N ["citizens"]["requests"];
@@ -176,28 +177,28 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 	public void updateProfile(string profile){
 		PlayerProfile = JSON.Parse (profile);
 		
-		health 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["health"]));
+		health 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["health"], CultureInfo.InvariantCulture));
 		goldInBank 		= long.Parse((string) PlayerProfile["gold_in_bank"]);
 		gold 			= long.Parse((string) PlayerProfile["gold"]);
-		level 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["level"]));
-		army_size 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["army_size"]));
-		income 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["income"]));
-		upkeep 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["upkeep"]));
-		quests_done 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["quests_done"]));
-		battles_won 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["battles_won"]));
-		battles_lost 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["battles_lost"]));
-		num_attacks 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["num_attacks"]));
-		num_kills 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["num_kills"]));
-		num_deaths 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["num_deaths"]));
+		level 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["level"], CultureInfo.InvariantCulture));
+		army_size 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["army_size"], CultureInfo.InvariantCulture));
+		income 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["income"], CultureInfo.InvariantCulture));
+		upkeep 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["upkeep"], CultureInfo.InvariantCulture));
+		quests_done 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["quests_done"], CultureInfo.InvariantCulture));
+		battles_won 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["battles_won"], CultureInfo.InvariantCulture));
+		battles_lost 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["battles_lost"], CultureInfo.InvariantCulture));
+		num_attacks 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["num_attacks"], CultureInfo.InvariantCulture));
+		num_kills 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["num_kills"], CultureInfo.InvariantCulture));
+		num_deaths 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["num_deaths"], CultureInfo.InvariantCulture));
 		classType 		= (string) PlayerProfile["class"];
 		god 			= (string) PlayerProfile["god"];
-		attack 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["attack_skill"]));
-		defense 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["defense_skill"]));
-		max_intellect 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["max_intellect"]));
-		max_health 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["max_health"]));
-		max_energy 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["max_energy"]));
-		levelup_points 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["levelup_points"]));
-		tribute_points 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["tribute_points"]));
+		attack 			= Mathf.RoundToInt (float.Parse((string) PlayerProfile["attack_skill"], CultureInfo.InvariantCulture));
+		defense 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["defense_skill"], CultureInfo.InvariantCulture));
+		max_intellect 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["max_intellect"], CultureInfo.InvariantCulture));
+		max_health 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["max_health"], CultureInfo.InvariantCulture));
+		max_energy 		= Mathf.RoundToInt (float.Parse((string) PlayerProfile["max_energy"], CultureInfo.InvariantCulture));
+		levelup_points 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["levelup_points"], CultureInfo.InvariantCulture));
+		tribute_points 	= Mathf.RoundToInt (float.Parse((string) PlayerProfile["tribute_points"], CultureInfo.InvariantCulture));
 	}
 
     public void evalData(string response)
@@ -399,17 +400,19 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 	}
 	
 	public void readCategoryMessage(int categoryID, int messageID){
+		string list = categoryID != 4 ? "messages" : "new_messages";
+		string unread = categoryID != 4 ? "unread" : "new_unread";
 		
 		for (int i = 0; i < messages ["categories"].Count; i++) {
 			
 			if(categoryID == int.Parse(messages["categories"][i]["id"])){
 				
-				for (int j = 0; j < messages["categories"][i]["messages"].Count; j++) {
+				for (int j = 0; j < messages["categories"][i][list].Count; j++) {
 					
-					if(messageID == int.Parse(messages["categories"][i]["messages"][j]["id"])){
+					if(messageID == int.Parse(messages["categories"][i][list][j]["id"]) && bool.Parse(messages["categories"][i][list][j]["unread"])){
 						
-						messages["categories"][i]["messages"][j]["unread"] = new JSONData(false);
-						messages["categories"][i]["unread"] = new JSONData(int.Parse(messages["categories"][i]["unread"]) - 1);
+						messages["categories"][i][list][j]["unread"] = new JSONData(false);
+						messages["categories"][i][unread] = new JSONData(int.Parse(messages["categories"][i][unread]) - 1);
 					}
 				}
 			}
@@ -457,7 +460,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 			
 			for (int i = 0; i < messagesDict ["categories"].Count; i++) {
 				
-				if (messagesDict ["categories"][i] ["messages"].Count > 0) {
+				if (messagesDict ["categories"][i] [string.Equals(messagesDict ["categories"][i] ["name"], "Private Messages") ? "new_messages" : "messages"].Count > 0) {
 				
 					int lastMessageId;
 					
@@ -557,7 +560,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 				string encodedValue = string.Empty;
 
 				if (isInput){
-					encodedValue = "U+" + ((int)c).ToString();
+					encodedValue = "U+" + ((int)c).ToString("x4");
 				}
 				else{
 					encodedValue = "\\u" + ((int)c).ToString("x4");
@@ -585,7 +588,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 
 		return Regex.Replace (
 		value,
-		@"U+(?<Value>[a-zA-Z0-9]{4})",
+		@"U\+(?<Value>[a-zA-Z0-9]{4})",
 		m => {
 			return ((char)int.Parse (m.Groups ["Value"].Value, System.Globalization.NumberStyles.HexNumber)).ToString ();
 		});

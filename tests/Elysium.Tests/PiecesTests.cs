@@ -138,6 +138,14 @@ public class PiecesTests
         unity.RunUntilIdle();
         Assert.Empty(Player.Errors);
         PlayerManager players = PlayerManager.Instance;
+        // a poll whose citizens are unchanged raises no update
+        int updates = 0;
+        PlayerManager.OnPollDataUpdateHandler counted = () => updates++;
+        players.OnPollDataUpdate += counted;
+        RestAPICaller.Instance.callInitialPoll();
+        unity.RunUntilIdle();
+        players.OnPollDataUpdate -= counted;
+        Assert.Equal(0, updates);
         var messages = players.messages;
         var battles = players.getMessagesOfCategory(messages, 3);
         var privates = players.getMessagesOfPrivateCategory(messages, 4);
@@ -165,5 +173,6 @@ public class PiecesTests
         Assert.Equal("0", players.getTotalCountOfMessagesOfCategory(messages, 3));
         Assert.Equal("0", players.getTotalCountOfMessagesOfCategory(messages, 4));
         Assert.Equal(0, players.getMessagesOfCategory(messages, 3).Count);
+        Assert.Equal(new[] { "2" }, players.getCategoryIdLimites(messages).Keys);
     }
 }
