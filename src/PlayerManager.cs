@@ -580,7 +580,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 		if (!isInput) {
 			return Regex.Replace (
 			value,
-			@"\\u(?<Value>[a-zA-Z0-9]{4})",
+			@"\\u(?<Value>[a-fA-F0-9]{4})",
 			m => {
 				return ((char)int.Parse (m.Groups ["Value"].Value, System.Globalization.NumberStyles.HexNumber)).ToString ();
 			});
@@ -588,7 +588,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 
 		return Regex.Replace (
 		value,
-		@"U\+(?<Value>[a-zA-Z0-9]{4})",
+		@"U\+(?<Value>[a-fA-F0-9]{4})",
 		m => {
 			return ((char)int.Parse (m.Groups ["Value"].Value, System.Globalization.NumberStyles.HexNumber)).ToString ();
 		});

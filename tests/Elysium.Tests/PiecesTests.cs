@@ -52,6 +52,7 @@ public class PiecesTests
         string encoded = PlayerManager.Instance.EncodeNonAsciiCharacters("Pcs🚫");
         Assert.Equal("Pcs\\ud83d\\udeab", encoded);
         Assert.Equal("Pcs🚫", PlayerManager.Instance.DecodeEncodedNonAsciiCharacters(encoded));
+        Assert.Equal("saved in C:\\users", PlayerManager.Instance.DecodeEncodedNonAsciiCharacters("saved in C:\\users"));
     }
 
     [Fact]
