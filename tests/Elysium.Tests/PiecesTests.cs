@@ -1,5 +1,6 @@
 using System.Net;
 using System.Runtime.InteropServices;
+using SimpleJSON;
 using UnityEngine;
 
 namespace Elysium.Tests;
@@ -51,6 +52,7 @@ public class PiecesTests
         string encoded = PlayerManager.Instance.EncodeNonAsciiCharacters("Pcs🚫");
         Assert.Equal("Pcs\\ud83d\\udeab", encoded);
         Assert.Equal("Pcs🚫", PlayerManager.Instance.DecodeEncodedNonAsciiCharacters(encoded));
+        Assert.Equal("saved in C:\\users", PlayerManager.Instance.DecodeEncodedNonAsciiCharacters("saved in C:\\users"));
     }
 
     [Fact]
@@ -66,6 +68,37 @@ public class PiecesTests
         Assert.Equal("Pcs army code", GUIUtility.systemCopyBuffer);
 
         Assert.Equal("noithing", UnityUrlPlugin.getUrl());
+
+        SkinParser skin = GameObject.Find("controller").GetComponent<SkinParser>();
+        var button = new GameObject("pcsButton");
+        skin.setButton(button, "login_image", "welcome_screen");
+        Assert.Equal(1, button.GetComponent<UITexture>().mainTexture.width);
+        Assert.Null(skin.getImage("welcome_screen", "pcs_image"));
+        skin.skinJson["pcs_item"]["pcs_color"] = JSON.Parse("[0.5,0.25,1]");
+        skin.setLabel(button, "pcs_item", "pcs");
+        Assert.Equal(new Color(0.5f, 0.25f, 1f), button.GetComponent<UILabel>().color);
+    }
+
+    [Fact]
+    public void OneImageDownloadsThatImageAndCallsBack()
+    {
+        Player unity = Unity.Value;
+        ImageCache cache = UnityEngine.Object.FindObjectOfType<ImageCache>();
+        string back = Path.Combine(Application.persistentDataPath, "720x1080", "Back.png");
+        string next = Path.Combine(Application.persistentDataPath, "720x1080", "Next.png");
+        byte[] art = File.ReadAllBytes(next);
+        File.Delete(back);
+        File.Delete(next);
+        var ready = new List<string>();
+        cache.downloadImage("Back.png", "720x1080/skin", ready.Add);
+        unity.RunUntilIdle();
+        bool nextFetched = File.Exists(next);
+        File.WriteAllBytes(next, art);
+        cache.downloadImage("Back.png", "720x1080/skin", ready.Add);
+        unity.RunUntilIdle();
+        Assert.Equal(new[] { "Back.png", "Back.png" }, ready);
+        Assert.True(File.Exists(back));
+        Assert.False(nextFetched);
     }
 
     [Fact]
@@ -106,6 +139,14 @@ public class PiecesTests
         unity.RunUntilIdle();
         Assert.Empty(Player.Errors);
         PlayerManager players = PlayerManager.Instance;
+        // a poll whose citizens are unchanged raises no update
+        int updates = 0;
+        PlayerManager.OnPollDataUpdateHandler counted = () => updates++;
+        players.OnPollDataUpdate += counted;
+        RestAPICaller.Instance.callInitialPoll();
+        unity.RunUntilIdle();
+        players.OnPollDataUpdate -= counted;
+        Assert.Equal(0, updates);
         var messages = players.messages;
         var battles = players.getMessagesOfCategory(messages, 3);
         var privates = players.getMessagesOfPrivateCategory(messages, 4);
@@ -133,5 +174,6 @@ public class PiecesTests
         Assert.Equal("0", players.getTotalCountOfMessagesOfCategory(messages, 3));
         Assert.Equal("0", players.getTotalCountOfMessagesOfCategory(messages, 4));
         Assert.Equal(0, players.getMessagesOfCategory(messages, 3).Count);
+        Assert.Equal(new[] { "2" }, players.getCategoryIdLimites(messages).Keys);
     }
 }
