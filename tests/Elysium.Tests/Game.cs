@@ -70,7 +70,8 @@ public static class Game
         return path;
     }
 
-    static Process StartGame(string device, string server)
+    // A game on the device whose commands the test writes as it goes, on the server stand-in at the address.
+    internal static Process StartGame(string device, string server)
     {
         var info = new ProcessStartInfo("dotnet", $"\"{Output("example", "Example.dll")}\"")
         {

@@ -1,5 +1,3 @@
-using System.Diagnostics;
-
 namespace Elysium.Tests;
 
 // Issue 8: quests, from the main menu, as seeded players (a new player is held in the tutorial).
@@ -85,22 +83,12 @@ public class QuestTests
         }
     }
 
-    // A game whose commands the test writes as it goes, on the server stand-in Game.Play uses.
-    static Process StartGame()
-    {
-        var server = Game.Server;
-        var info = new ProcessStartInfo("dotnet", "Example.dll") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory.Replace("tests/Elysium.Tests", "example") };
-        info.Environment["UNITY_PERSISTENT_DATA_PATH"] = Game.NewDevice();
-        info.Environment["http_proxy"] = server.Value;
-        return Process.Start(info);
-    }
-
     // A second game of the same player spends the intellect the first one's list still offers.
     [Fact]
     public void QuestWithoutIntellectIsDisabledAndRefused()
     {
         string result = Quests + "QuestSuccessScroller/Q_0005/";
-        using var first = StartGame();
+        using var first = Game.StartGame(Game.NewDevice(), Game.Server.Value);
         first.StandardInput.Write(string.Join("\n", Open("Penelope", "Okeanos")) + "\n");
         first.StandardInput.Flush();
         string line;
