@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -33,33 +32,21 @@ public static class Game
         return Path.Combine(Root, project, "bin", Config, "net10.0", name);
     }
 
+    // A server stand-in on a port of its own choosing: tests that start one at the same time cannot pick the same port.
     static Process StartServer(out string url)
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        url = "http://127.0.0.1:" + port;
-        var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Output("stubs/GameServer", "GameServer.dll")}\" --urls {url}")
+        var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Output("stubs/GameServer", "GameServer.dll")}\" --urls http://127.0.0.1:0")
         {
             RedirectStandardOutput = true,
             UseShellExecute = false,
         });
-        server.BeginOutputReadLine();
-        using var client = new HttpClient();
-        for (int i = 0; i < 100; i++)
+        string line;
+        while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains("Now listening on: "))
         {
-            try
-            {
-                client.GetAsync(url + "/up.png").Wait();
-                return server;
-            }
-            catch (AggregateException)
-            {
-                Thread.Sleep(100);
-            }
         }
-        throw new Exception("the server stand-in did not start");
+        url = line?.Substring(line.IndexOf("http")) ?? throw new Exception("the server stand-in did not start");
+        server.StandardOutput.ReadToEndAsync();
+        return server;
     }
 
     // A fresh player's data folder.
