@@ -8,14 +8,14 @@ public partial class GearManager : MonoBehaviour
     public static string gearButton = "w";
     private GameObject background;
     public UIDragScrollView Container;
-    private Dictionary<string, string> dictTemp = new Dictionary<string, string>();
+    private Dictionary<string, string> pendingSellRequest = new Dictionary<string, string>();
     private GameObject gearItem;
     private GameObject gearItemLoot;
     private UIItemFactory itemFactory;
     private float lootTableX;
     private float lootTableY;
     private int lootGearNo;
-    private int lootIndexTemp;
+    private int lootRowIndex;
     private string nameOfElementBoughtOrSold;
     private RestAPICaller Rest;
     private ScreenParser screen;
@@ -23,7 +23,7 @@ public partial class GearManager : MonoBehaviour
     private SettingsParser settingsParse;
     private SkinParser skin;
     private GameObject tabBar;
-    private Dictionary<string, string> tempValues = new Dictionary<string, string>();
+    private Dictionary<string, string> enteredAmounts = new Dictionary<string, string>();
 
     private string Code = string.Empty, Value = 1.ToString();
     private string currentButtonName = string.Empty;
@@ -143,7 +143,7 @@ public partial class GearManager : MonoBehaviour
         NGUITools.AddChild(gameObject, incomeUpkeepItemBox);
     }
 
-    private void addGearItemDefense(string lootName)
+    private void addGearItemDefense(string tabName)
     {
         // To Clear Gear Panels
         clearScrollView();
@@ -157,7 +157,7 @@ public partial class GearManager : MonoBehaviour
         var battleTypeDefine = "Defence";
         var firstRow = "false";
         var scrollViewHigh = 55; // Height of ScrollView Item Select
-        var firstEmptyItem = -142.5; // X pos to align items on left for first time 
+        var itemX = -142.5; // X pos to align items on left for first time 
         var itemCounter = 0;
         var rowCount = 0;
 
@@ -165,15 +165,15 @@ public partial class GearManager : MonoBehaviour
         var gears = PlayerManager.Instance.getGears();
         for (var i = 0; i < ownedGears.Count; i++)
         {
-            var answer = false;
+            var alreadyListed = false;
             for (var j = 0; j < gears.Count; j++)
                 if (gears[j]["name"].CompareTo(ownedGears[i]["name"]) == 0)
                 {
-                    answer = true;
+                    alreadyListed = true;
                     break;
                 }
 
-            if (!answer)
+            if (!alreadyListed)
                 gears.Add(ownedGears[i]);
         }
 
@@ -240,18 +240,16 @@ public partial class GearManager : MonoBehaviour
                 }
 
                 if (itemCounter % 2 == 0)
-                    firstEmptyItem = -142.5;
-                else if (itemCounter % 2 == 1) firstEmptyItem = 142.5;
-                itemInstance.transform.localPosition = new Vector2((float) firstEmptyItem, scrollViewHigh);
+                    itemX = -142.5;
+                else if (itemCounter % 2 == 1) itemX = 142.5;
+                itemInstance.transform.localPosition = new Vector2((float) itemX, scrollViewHigh);
                 itemCounter++;
                 var tempLbl = string.Empty;
-                if (tempValues != null)
+                if (enteredAmounts != null)
                 {
-                    var answr = tempValues.ContainsKey(lootName + "," + itemInstance.name);
-                    if (answr)
+                    if (enteredAmounts.ContainsKey(tabName + "," + itemInstance.name))
                     {
-                        var result = tempValues.TryGetValue(lootName + "," + itemInstance.name, out tempLbl);
-                        if (result)
+                        if (enteredAmounts.TryGetValue(tabName + "," + itemInstance.name, out tempLbl))
                         {
                             itemInstance.transform.Find("amountField").GetComponent<UIInput>().value = tempLbl;
                             itemInstance.transform.Find("amountField/depositLabel").GetComponent<UILabel>().text =
@@ -273,22 +271,22 @@ public partial class GearManager : MonoBehaviour
                 EventDelegate.Add(itemInstance.transform.Find("sellButton").GetComponent<UIButton>().onClick, sellGear);
                 EventDelegate.Add(itemInstance.transform.Find("buyButton").GetComponent<UIButton>().onClick, buyGear);
                 EventDelegate.Add(itemInstance.transform.Find("amountField").GetComponent<UIInput>().onChange,
-                    () => ValueChanges(lootName));
+                    () => ValueChanges(tabName));
             }
 
             // Adding Loot Item In Last
-            lootTableX = (float) firstEmptyItem;
+            lootTableX = (float) itemX;
             lootTableY = (float) scrollViewHigh;
             lootGearNo = itemCounter;
-            lootIndexTemp = rowCount;
+            lootRowIndex = rowCount;
             if (lootGearNo % 2 == 1) firstRow = "True";
         }
 
-        addLootItem(lootTableX, lootTableY, lootGearNo, lootIndexTemp, firstRow, lootName);
+        addLootItem(lootTableX, lootTableY, lootGearNo, lootRowIndex, firstRow, tabName);
     }
 
     // Adding Attack List Contents To Gear Scene
-    private void addGearItemAttack(string lootName)
+    private void addGearItemAttack(string tabName)
     {
         // To Clear Gear Panels
         clearScrollView();
@@ -304,22 +302,22 @@ public partial class GearManager : MonoBehaviour
         var rowCount = 0;
         var itemCounter = 0;
         var scrollViewHigh = 55; // Height of ScrollView Item Select
-        var firstEmptyItem = -142.5; // X pos to align items on left for first time 
+        var itemX = -142.5; // X pos to align items on left for first time 
 
 
         var ownedGears = PlayerManager.Instance.getOwnedGears();
         var gears = PlayerManager.Instance.getGears();
         for (var i = 0; i < ownedGears.Count; i++)
         {
-            var answer = false;
+            var alreadyListed = false;
             for (var j = 0; j < gears.Count; j++)
                 if (gears[j]["name"].CompareTo(ownedGears[i]["name"]) == 0)
                 {
-                    answer = true;
+                    alreadyListed = true;
                     break;
                 }
 
-            if (!answer)
+            if (!alreadyListed)
                 gears.Add(ownedGears[i]);
         }
 
@@ -386,18 +384,16 @@ public partial class GearManager : MonoBehaviour
                 }
 
                 if (itemCounter % 2 == 0)
-                    firstEmptyItem = -142.5;
-                else if (itemCounter % 2 == 1) firstEmptyItem = 142.5;
-                itemInstance.transform.localPosition = new Vector2((float) firstEmptyItem, scrollViewHigh);
+                    itemX = -142.5;
+                else if (itemCounter % 2 == 1) itemX = 142.5;
+                itemInstance.transform.localPosition = new Vector2((float) itemX, scrollViewHigh);
                 itemCounter++;
                 var tempLbl = string.Empty;
-                if (tempValues != null)
+                if (enteredAmounts != null)
                 {
-                    var answr = tempValues.ContainsKey(lootName + "," + itemInstance.name);
-                    if (answr)
+                    if (enteredAmounts.ContainsKey(tabName + "," + itemInstance.name))
                     {
-                        var result = tempValues.TryGetValue(lootName + "," + itemInstance.name, out tempLbl);
-                        if (result)
+                        if (enteredAmounts.TryGetValue(tabName + "," + itemInstance.name, out tempLbl))
                         {
                             itemInstance.transform.Find("amountField").GetComponent<UIInput>().value = tempLbl;
                             itemInstance.transform.Find("amountField/depositLabel").GetComponent<UILabel>().text =
@@ -424,21 +420,21 @@ public partial class GearManager : MonoBehaviour
                     sellGear);
                 EventDelegate.Add(itemInstance.transform.Find("buyButton").GetComponent<UIButton>().onClick, buyGear);
                 EventDelegate.Add(itemInstance.transform.Find("amountField").GetComponent<UIInput>().onChange,
-                    () => ValueChanges(lootName));
+                    () => ValueChanges(tabName));
             }
 
             // Adding Loot Item In Last
-            lootTableX = (float) firstEmptyItem;
+            lootTableX = (float) itemX;
             lootTableY = (float) scrollViewHigh;
             lootGearNo = itemCounter;
-            lootIndexTemp = rowCount;
+            lootRowIndex = rowCount;
             if (lootGearNo % 2 == 1) firstRow = "True";
         }
 
-        addLootItem(lootTableX, lootTableY, lootGearNo, lootIndexTemp, firstRow, lootName);
+        addLootItem(lootTableX, lootTableY, lootGearNo, lootRowIndex, firstRow, tabName);
     }
 
-    private void addGearItemSpecial(string lootName)
+    private void addGearItemSpecial(string tabName)
     {
         // To Clear Gear Panels
         clearScrollView();
@@ -454,21 +450,21 @@ public partial class GearManager : MonoBehaviour
         var rowCount = 0;
         var itemCounter = 0;
         var scrollViewHigh = 55; // Height of ScrollView Item Select 
-        var firstEmptyItem = -142.5; // X pos to align items on left for first time
+        var itemX = -142.5; // X pos to align items on left for first time
 
         var ownedGears = PlayerManager.Instance.getOwnedGears();
         var gears = PlayerManager.Instance.getGears();
         for (var i = 0; i < ownedGears.Count; i++)
         {
-            var answer = false;
+            var alreadyListed = false;
             for (var j = 0; j < gears.Count; j++)
                 if (gears[j]["name"].CompareTo(ownedGears[i]["name"]) == 0)
                 {
-                    answer = true;
+                    alreadyListed = true;
                     break;
                 }
 
-            if (!answer)
+            if (!alreadyListed)
                 gears.Add(ownedGears[i]);
         }
 
@@ -535,18 +531,16 @@ public partial class GearManager : MonoBehaviour
                 }
 
                 if (itemCounter % 2 == 0)
-                    firstEmptyItem = -142.5;
-                else if (itemCounter % 2 == 1) firstEmptyItem = 142.5;
-                itemInstance.transform.localPosition = new Vector2((float) firstEmptyItem, scrollViewHigh);
+                    itemX = -142.5;
+                else if (itemCounter % 2 == 1) itemX = 142.5;
+                itemInstance.transform.localPosition = new Vector2((float) itemX, scrollViewHigh);
                 itemCounter++;
                 var tempLbl = string.Empty;
-                if (tempValues != null)
+                if (enteredAmounts != null)
                 {
-                    var answr = tempValues.ContainsKey(lootName + "," + itemInstance.name);
-                    if (answr)
+                    if (enteredAmounts.ContainsKey(tabName + "," + itemInstance.name))
                     {
-                        var result = tempValues.TryGetValue(lootName + "," + itemInstance.name, out tempLbl);
-                        if (result)
+                        if (enteredAmounts.TryGetValue(tabName + "," + itemInstance.name, out tempLbl))
                         {
                             itemInstance.transform.Find("amountField").GetComponent<UIInput>().value = tempLbl;
                             itemInstance.transform.Find("amountField/depositLabel").GetComponent<UILabel>().text =
@@ -568,22 +562,22 @@ public partial class GearManager : MonoBehaviour
                 EventDelegate.Add(itemInstance.transform.Find("sellButton").GetComponent<UIButton>().onClick, sellGear);
                 EventDelegate.Add(itemInstance.transform.Find("buyButton").GetComponent<UIButton>().onClick, buyGear);
                 EventDelegate.Add(itemInstance.transform.Find("amountField").GetComponent<UIInput>().onChange,
-                    () => ValueChanges(lootName));
+                    () => ValueChanges(tabName));
             }
 
 
             // Adding Loot Item In Last
-            lootTableX = (float) firstEmptyItem;
+            lootTableX = (float) itemX;
             lootTableY = (float) scrollViewHigh;
             lootGearNo = itemCounter;
-            lootIndexTemp = rowCount;
+            lootRowIndex = rowCount;
             if (lootGearNo % 2 == 1) firstRow = "True";
         }
 
-        addLootItem(lootTableX, lootTableY, lootGearNo, lootIndexTemp, firstRow, lootName);
+        addLootItem(lootTableX, lootTableY, lootGearNo, lootRowIndex, firstRow, tabName);
     }
 
-    private void addGearItemLoot(string lootName)
+    private void addGearItemLoot(string tabName)
     {
         // To Clear Gear Panels
         clearScrollView();
@@ -593,7 +587,7 @@ public partial class GearManager : MonoBehaviour
         var itemCounter = 0;
         var innerCounter = 0;
         var scrollViewHigh = 55; // Height of ScrollView Item Select
-        var firstEmptyItem = -142.5; // X pos to align items on left for first time
+        var itemX = -142.5; // X pos to align items on left for first time
 
         // Flags
         var lootFound = "true";
@@ -603,15 +597,15 @@ public partial class GearManager : MonoBehaviour
 
         for (var i = 0; i < ownedGears.Count; i++)
         {
-            var answer = false;
+            var alreadyListed = false;
             for (var j = 0; j < gears.Count; j++)
                 if (gears[j]["name"].CompareTo(ownedGears[i]["name"]) == 0)
                 {
-                    answer = true;
+                    alreadyListed = true;
                     break;
                 }
 
-            if (!answer)
+            if (!alreadyListed)
                 gears.Add(ownedGears[i]);
         }
 
@@ -687,18 +681,16 @@ public partial class GearManager : MonoBehaviour
                 }
 
                 if (itemCounter % 2 == 0)
-                    firstEmptyItem = -142.5;
-                else if (itemCounter % 2 == 1) firstEmptyItem = 142.5;
-                itemInstance.transform.localPosition = new Vector2((float) firstEmptyItem, scrollViewHigh);
+                    itemX = -142.5;
+                else if (itemCounter % 2 == 1) itemX = 142.5;
+                itemInstance.transform.localPosition = new Vector2((float) itemX, scrollViewHigh);
                 itemCounter++;
                 var tempLbl = string.Empty;
-                if (tempValues != null)
+                if (enteredAmounts != null)
                 {
-                    var answr = tempValues.ContainsKey(lootName + "," + itemInstance.name);
-                    if (answr)
+                    if (enteredAmounts.ContainsKey(tabName + "," + itemInstance.name))
                     {
-                        var result = tempValues.TryGetValue(lootName + "," + itemInstance.name, out tempLbl);
-                        if (result)
+                        if (enteredAmounts.TryGetValue(tabName + "," + itemInstance.name, out tempLbl))
                         {
                             itemInstance.transform.Find("amountField").GetComponent<UIInput>().value = tempLbl;
                             itemInstance.transform.Find("amountField/depositLabel").GetComponent<UILabel>().text =
@@ -721,12 +713,12 @@ public partial class GearManager : MonoBehaviour
                     sellGear);
                 itemInstance.transform.Find("buyButton").GetComponent<UIButton>().isEnabled = false;
                 EventDelegate.Add(itemInstance.transform.Find("amountField").GetComponent<UIInput>().onChange,
-                    () => ValueChanges(lootName));
+                    () => ValueChanges(tabName));
             }
         }
     }
 
-    private void ValueChanges(string Name)
+    private void ValueChanges(string tabName)
     {
         var name = UIInput.current.transform.parent.gameObject.name;
         var root = UIInput.current.transform.parent.gameObject;
@@ -740,22 +732,21 @@ public partial class GearManager : MonoBehaviour
                 var baseCost = gears[i]["cost"];
                 var defaultCost = 0.0;
                 if (baseCost != null) defaultCost = double.Parse(baseCost);
-                var intTemp = root.transform.Find("amountField").Find("depositLabel").GetComponent<UILabel>().text;
+                var enteredAmount = root.transform.Find("amountField").Find("depositLabel").GetComponent<UILabel>().text;
 
-                if (tempValues.ContainsKey(Name + "," + name))
-                    tempValues[Name + "," + name] = intTemp;
+                if (enteredAmounts.ContainsKey(tabName + "," + name))
+                    enteredAmounts[tabName + "," + name] = enteredAmount;
                 else
-                    tempValues.Add(Name + "," + name, intTemp);
-                if (intTemp.Equals(string.Empty))
+                    enteredAmounts.Add(tabName + "," + name, enteredAmount);
+                if (enteredAmount.Equals(string.Empty))
                     return;
                 try
                 {
-                    if (double.Parse(intTemp) > 0)
+                    if (double.Parse(enteredAmount) > 0)
                     {
-                        string result = Math.Round(double.Parse(gears[i]["base_cost"]) * gear_percentage * double.Parse(intTemp)).ToString();
-                        root.transform.Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = result;
+                        root.transform.Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(double.Parse(gears[i]["base_cost"]) * gear_percentage * double.Parse(enteredAmount)).ToString();
                         root.transform.Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text =
-                            Math.Round(double.Parse(baseCost) * double.Parse(intTemp)).ToString();
+                            Math.Round(double.Parse(baseCost) * double.Parse(enteredAmount)).ToString();
                     }
                 }
                 catch (Exception)
@@ -791,8 +782,7 @@ public partial class GearManager : MonoBehaviour
 
     private void sellGear()
     {
-        var str1 = GameManager.Instance.profileResponse;
-        var json1 = JSONNode.Parse(str1);
+        var profile = JSONNode.Parse(GameManager.Instance.profileResponse);
         var gears = PlayerManager.Instance.getGears();
         var root = UIButton.current.transform.parent.gameObject;
         string amount;
@@ -818,15 +808,15 @@ public partial class GearManager : MonoBehaviour
         temp.Add("buy", 0.ToString());
         temp.Add("gear_name", gearName);
         nameOfElementBoughtOrSold = gearName;
-        dictTemp = temp;
-        DelegateManager.ResponseDelegate load = sellgearTemp;
+        pendingSellRequest = temp;
+        DelegateManager.ResponseDelegate load = confirmSellGear;
         itemFactory.addAlertBox("Sell Gear", "Really sell " + amount + " " + gearName + "?", load);
     }
 
-    private void sellgearTemp(string response)
+    private void confirmSellGear(string response)
     {
         DelegateManager.ResponseDelegate load = skillReport;
-        Rest.callAPI(dictTemp, RestAPICaller.APIType.BUY_GEAR, load);
+        Rest.callAPI(pendingSellRequest, RestAPICaller.APIType.BUY_GEAR, load);
     }
 
     public void skillReport(string Response)
@@ -849,7 +839,7 @@ public partial class GearManager : MonoBehaviour
         var rowCount = 0;
         var innerCounter = 0;
         var scrollViewHigh = 28; // Height of ScrollView Item Select
-        var firstEmptyItem = 15; // X pos to align items on left for first time
+        var itemX = 15; // X pos to align items on left for first time
         var selectedGears = string.Empty;
         long ValueForSale = 0;
         var income_upkeep_itemString = "income_upkeep_item";
@@ -866,29 +856,29 @@ public partial class GearManager : MonoBehaviour
 
         for (var k = 0; k < ownedGears.Count; k++) ownedTempGears.Add(ownedGears[k]["name"].ToString());
 
-        GameObject gameObjectTemp = null;
+        GameObject tabScrollView = null;
         switch (currentButtonName)
         {
             case "Attack":
                 gearButton = "w";
                 Debug.Log("attack Button " + gearButton);
-                gameObjectTemp = transform.Find("ScrollViewAttack").gameObject;
-                Debug.Log(gameObjectTemp.name + " Attack button");
+                tabScrollView = transform.Find("ScrollViewAttack").gameObject;
+                Debug.Log(tabScrollView.name + " Attack button");
                 break;
             case "Defense":
                 gearButton = "a";
                 Debug.Log("defense Button " + gearButton);
-                gameObjectTemp = transform.Find("ScrollViewDefense").gameObject;
+                tabScrollView = transform.Find("ScrollViewDefense").gameObject;
                 break;
             case "Special":
                 gearButton = "s";
                 Debug.Log("special Button " + gearButton);
-                gameObjectTemp = transform.Find("ScrollViewSpecial").gameObject;
+                tabScrollView = transform.Find("ScrollViewSpecial").gameObject;
                 break;
             case "Loot":
                 gearButton = "loot";
                 Debug.Log("Loot Button " + gearButton);
-                gameObjectTemp = transform.Find("ScrollView").gameObject;
+                tabScrollView = transform.Find("ScrollView").gameObject;
                 break;
         }
 
@@ -920,60 +910,60 @@ public partial class GearManager : MonoBehaviour
                                 number = "0";
 
                             Debug.Log("Count Found %%%%%%%%%%%%%%%%%% " + number + "  name : " +
-                                                                   gameObjectTemp.transform.Find(gears[i]["name"]).name);
+                                                                   tabScrollView.transform.Find(gears[i]["name"]).name);
 
                             Debug.Log(" Gear Button " + gearButton +
-                                      gameObjectTemp.transform
+                                      tabScrollView.transform
                                           .Find(gears[i]["name"]).Find("amountField")
                                           .GetComponent<UIInput>().value);
-                            var gyurutu = string.Empty;
+                            var amountText = string.Empty;
                             if (Code != string.Empty)
                             {
                                 if (Code == gears[i]["code"])
                                 {
-                                    gameObjectTemp.transform.Find(gears[i]["name"]).Find("amountField")
+                                    tabScrollView.transform.Find(gears[i]["name"]).Find("amountField")
                                         .GetComponent<UIInput>().value = Value;
-                                    gyurutu = gameObjectTemp.transform.Find(gears[i]["name"]).Find("amountField")
+                                    amountText = tabScrollView.transform.Find(gears[i]["name"]).Find("amountField")
                                         .GetComponent<UIInput>().value;
                                 }
                                 else
                                 {
-                                    gyurutu = gameObjectTemp.transform.Find(gears[i]["name"]).Find("amountField")
+                                    amountText = tabScrollView.transform.Find(gears[i]["name"]).Find("amountField")
                                         .GetComponent<UIInput>().value;
                                 }
                             }
                             else
                             {
-                                gyurutu = gameObjectTemp.transform.Find(gears[i]["name"]).Find("amountField")
+                                amountText = tabScrollView.transform.Find(gears[i]["name"]).Find("amountField")
                                     .GetComponent<UIInput>().value;
                             }
 
-                            ValueForSale = long.Parse(gyurutu);
+                            ValueForSale = long.Parse(amountText);
                             var baseCost = long.Parse(gears[i]["base_cost"]);
                             var ownedCount = long.Parse(ownedGears[j]["count"]);
 
                             Debug.Log("Gear loop ::  " + gears[i]["name"] + " Gear Code :: " + selectedGears);
-                            gameObjectTemp.transform.Find(gears[i]["name"]).name = gears[i]["name"];
-                            gameObjectTemp.transform.Find(gears[i]["name"]).Find("itemName")
+                            tabScrollView.transform.Find(gears[i]["name"]).name = gears[i]["name"];
+                            tabScrollView.transform.Find(gears[i]["name"]).Find("itemName")
                                 .GetComponent<UILabel>().text = gears[i]["name"];
                             if (hasOwned.CompareTo("true") == 0)
                                 hasOwned = "false";
-                            gameObjectTemp.transform.Find(gears[i]["name"]).Find("ownedAmount")
+                            tabScrollView.transform.Find(gears[i]["name"]).Find("ownedAmount")
                                 .GetComponent<UILabel>().text = number;
-                            gameObjectTemp.transform.Find(gears[i]["name"]).Find("upKeepAmount")
+                            tabScrollView.transform.Find(gears[i]["name"]).Find("upKeepAmount")
                                 .GetComponent<UILabel>().text = gears[i]["upkeep"];
                             if (number == "0")
-                                gameObjectTemp.transform.Find(gears[i]["name"])
+                                tabScrollView.transform.Find(gears[i]["name"])
                                     .Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text
                                     = "0";
                            
-                            EventDelegate.Add(gameObjectTemp.transform.Find(gears[i]["name"]).Find("sellButton")
+                            EventDelegate.Add(tabScrollView.transform.Find(gears[i]["name"]).Find("sellButton")
                                 .GetComponent<UIButton>().onClick, sellGear);
-                            EventDelegate.Add(gameObjectTemp.transform.Find(gears[i]["name"]).Find("buyButton")
+                            EventDelegate.Add(tabScrollView.transform.Find(gears[i]["name"]).Find("buyButton")
                                 .GetComponent<UIButton>().onClick, buyGear);
-                            EventDelegate.Add(gameObjectTemp.transform.Find(gears[i]["name"]).Find("amountField")
+                            EventDelegate.Add(tabScrollView.transform.Find(gears[i]["name"]).Find("amountField")
                                 .GetComponent<UIInput>().onChange, () => ValueChanges(currentButtonName));
-                            EventDelegate.Add(gameObjectTemp.transform.Find(gears[i]["name"]).Find("amountField")
+                            EventDelegate.Add(tabScrollView.transform.Find(gears[i]["name"]).Find("amountField")
                                 .GetComponent<UIInput>().onSubmit, ValueSubmit);
                             break;
                         }
@@ -981,7 +971,7 @@ public partial class GearManager : MonoBehaviour
                 else
                 {
                     // Code For New Items And Will Create New UI
-                    gameObjectTemp.transform.Find(gears[i]["name"]).Find("ownedAmount").GetComponent<UILabel>()
+                    tabScrollView.transform.Find(gears[i]["name"]).Find("ownedAmount").GetComponent<UILabel>()
                         .text = 0.ToString();
                     if (hasOwned.CompareTo("true") == 0)
                     {
@@ -1002,8 +992,8 @@ public partial class GearManager : MonoBehaviour
     {
         try
         {
-            var nup = long.Parse(UIInput.current.value);
-            if (nup < 1)
+            var amount = long.Parse(UIInput.current.value);
+            if (amount < 1)
             {
             }
         }
@@ -1031,16 +1021,14 @@ public partial class GearManager : MonoBehaviour
 
     private void clearScrollView()
     {
-        var itemReference = transform;
-        Debug.Log("Gear Manager object name : " + itemReference.name);
+        Debug.Log("Gear Manager object name : " + transform.name);
         var scrollViews = GetComponentsInChildren<UIScrollView>();
 
         foreach (var scrollView in scrollViews)
         {
             for (var i = 0; i < scrollView.transform.childCount; i++)
             {
-                var data = scrollView.transform.GetChild(i).gameObject;
-                Destroy(data);
+                Destroy(scrollView.transform.GetChild(i).gameObject);
             }
         }
 
