@@ -116,7 +116,7 @@ public class QuestControl : MonoBehaviour
         String region_screen = "region_menu_cells";
         String nav_button = "nav_button";
 
-        JSONNode createNode1 = PlayerManager.Instance.questsToDo;
+        JSONNode availableQuests = PlayerManager.Instance.questsToDo;
         Container.scrollView = transform.Find("QuestItemCategoryScroller").GetComponent<UIScrollView>();
 
         GameObject templateGameObject = transform.Find("QuestItemCategoryScroller").gameObject;
@@ -131,42 +131,42 @@ public class QuestControl : MonoBehaviour
 
         string tempImage = string.Empty;
 
-        for (int i = 0; i < createNode1.Count; i++)
+        for (int i = 0; i < availableQuests.Count; i++)
         {
 
 
             if (i == 0)
             {
-                GameObject dd = NGUITools.AddChild(transform.Find("QuestItemCategoryScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestCategoryItem"));
-                Transform questCellBack = dd.transform.Find("cellBack");
+                GameObject categoryItem = NGUITools.AddChild(transform.Find("QuestItemCategoryScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestCategoryItem"));
+                Transform questCellBack = categoryItem.transform.Find("cellBack");
 
                 if (questCellBack != null)
                 {
 
                     for (int j = 0; j < createNode.Count; j++)
                     {
-                        if (createNode1[i]["category"].ToString().CompareTo(createNode[j]["title"].ToString()) == 0)
+                        if (availableQuests[i]["category"].ToString().CompareTo(createNode[j]["title"].ToString()) == 0)
                         {
                             tempImage = createNode[j]["image"];
                         }
                     }
 
                     float y = count * (questCellBack.GetComponent<UITexture>().height) * -1;
-                    dd.transform.localPosition = new Vector3(0, y, 0);
+                    categoryItem.transform.localPosition = new Vector3(0, y, 0);
 
-                    dd.name = createNode1[i]["category"];
-                    templateGameObject.transform.Find(createNode1[i]["category"]).name = createNode1[i]["category"];
-                    questCellBack.name = createNode1[i]["category"];
-                    dd.transform.Find("questTitle").GetComponent<UILabel>().text = createNode1[i]["category"];
+                    categoryItem.name = availableQuests[i]["category"];
+                    templateGameObject.transform.Find(availableQuests[i]["category"]).name = availableQuests[i]["category"];
+                    questCellBack.name = availableQuests[i]["category"];
+                    categoryItem.transform.Find("questTitle").GetComponent<UILabel>().text = availableQuests[i]["category"];
 
                     questCellBack.GetComponent<UITexture>().mainTexture = skin.getImage(button, "background_image");
 
-                    GameObject o = dd.transform.Find("questImage").gameObject;
+                    GameObject questImageObject = categoryItem.transform.Find("questImage").gameObject;
 
-                    o.GetComponent<UITexture>().mainTexture = skin.getImageByName(tempImage);
-                    dd.transform.Find("arrow").GetComponent<UITexture>().mainTexture = skin.getImage(button, "arrow");
-                    dd.transform.Find("questSubTitle ").GetComponent<UILabel>().text = "quest avaiable.";
-                    dd.transform.Find("questcount").GetComponent<UILabel>().text = "0";
+                    questImageObject.GetComponent<UITexture>().mainTexture = skin.getImageByName(tempImage);
+                    categoryItem.transform.Find("arrow").GetComponent<UITexture>().mainTexture = skin.getImage(button, "arrow");
+                    categoryItem.transform.Find("questSubTitle ").GetComponent<UILabel>().text = "quest avaiable.";
+                    categoryItem.transform.Find("questcount").GetComponent<UILabel>().text = "0";
 
                     EventDelegate.Add(questCellBack.GetComponent<UIButton>().onClick, QuestTempClicked);
 
@@ -177,38 +177,38 @@ public class QuestControl : MonoBehaviour
             }
 
 
-            if (!templateGameObject.transform.Find(createNode1[i]["category"]))
+            if (!templateGameObject.transform.Find(availableQuests[i]["category"]))
 
             {
-                GameObject dd = NGUITools.AddChild(transform.Find("QuestItemCategoryScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestCategoryItem"));
-                Transform questCellBack = dd.transform.Find("cellBack");
+                GameObject categoryItem = NGUITools.AddChild(transform.Find("QuestItemCategoryScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestCategoryItem"));
+                Transform questCellBack = categoryItem.transform.Find("cellBack");
 
                 if (questCellBack != null)
                 {
 
                     for (int j = 0; j < createNode.Count; j++)
                     {
-                        if (createNode1[i]["category"].ToString().CompareTo(createNode[j]["title"].ToString()) == 0)
+                        if (availableQuests[i]["category"].ToString().CompareTo(createNode[j]["title"].ToString()) == 0)
                         {
                             tempImage = createNode[j]["image"];
                         }
                     }
 
                     float y = count * (questCellBack.GetComponent<UITexture>().height) * -1;
-                    dd.transform.localPosition = new Vector3(0, y, 0);
+                    categoryItem.transform.localPosition = new Vector3(0, y, 0);
 
-                    dd.name = createNode1[i]["category"];
-                    templateGameObject.transform.Find(createNode1[i]["category"]).name = createNode1[i]["category"];
-                    questCellBack.name = createNode1[i]["category"];
-                    dd.transform.Find("questTitle").GetComponent<UILabel>().text = createNode1[i]["category"];
+                    categoryItem.name = availableQuests[i]["category"];
+                    templateGameObject.transform.Find(availableQuests[i]["category"]).name = availableQuests[i]["category"];
+                    questCellBack.name = availableQuests[i]["category"];
+                    categoryItem.transform.Find("questTitle").GetComponent<UILabel>().text = availableQuests[i]["category"];
 
                     questCellBack.GetComponent<UITexture>().mainTexture = skin.getImage(button, "background_image");
 
-                    GameObject o = dd.transform.Find("questImage").gameObject;
-                    o.GetComponent<UITexture>().mainTexture = skin.getImageByName(tempImage);
-                    dd.transform.Find("arrow").GetComponent<UITexture>().mainTexture = skin.getImage(button, "arrow");
-                    dd.transform.Find("questSubTitle ").GetComponent<UILabel>().text = "quest avaiable.";
-                    dd.transform.Find("questcount").GetComponent<UILabel>().text = "1";
+                    GameObject questImageObject = categoryItem.transform.Find("questImage").gameObject;
+                    questImageObject.GetComponent<UITexture>().mainTexture = skin.getImageByName(tempImage);
+                    categoryItem.transform.Find("arrow").GetComponent<UITexture>().mainTexture = skin.getImage(button, "arrow");
+                    categoryItem.transform.Find("questSubTitle ").GetComponent<UILabel>().text = "quest avaiable.";
+                    categoryItem.transform.Find("questcount").GetComponent<UILabel>().text = "1";
 
                     EventDelegate.Add(questCellBack.GetComponent<UIButton>().onClick, QuestTempClicked);
 
@@ -219,22 +219,22 @@ public class QuestControl : MonoBehaviour
             else
             {
 
-                string sCount = templateGameObject.transform.Find(createNode1[i]["category"]).Find("questcount").GetComponent<UILabel>().text;
+                string sCount = templateGameObject.transform.Find(availableQuests[i]["category"]).Find("questcount").GetComponent<UILabel>().text;
 
                 int icount = int.Parse(sCount);
                 icount++;
 
 
-                templateGameObject.transform.Find(createNode1[i]["category"]).Find("questcount").GetComponent<UILabel>().text = icount.ToString();
+                templateGameObject.transform.Find(availableQuests[i]["category"]).Find("questcount").GetComponent<UILabel>().text = icount.ToString();
 
 
                 if (icount > 1)
                 {
-                    templateGameObject.transform.Find(createNode1[i]["category"]).Find("questSubTitle ").GetComponent<UILabel>().text = "quests avaiable.";
+                    templateGameObject.transform.Find(availableQuests[i]["category"]).Find("questSubTitle ").GetComponent<UILabel>().text = "quests avaiable.";
                 }
                 if (icount <= 1)
                 {
-                    templateGameObject.transform.Find(createNode1[i]["category"]).Find("questSubTitle ").GetComponent<UILabel>().text = "quest avaiable.";
+                    templateGameObject.transform.Find(availableQuests[i]["category"]).Find("questSubTitle ").GetComponent<UILabel>().text = "quest avaiable.";
                 }
             }
 
@@ -263,101 +263,101 @@ public class QuestControl : MonoBehaviour
         String screenName = "quest_item";
         int count = 0;
 
-        JSONNode createNode1 = PlayerManager.Instance.questsToDo;
+        JSONNode availableQuests = PlayerManager.Instance.questsToDo;
 
         JSONNode profileData = JSONNode.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
 
-        Debug.Log("Quest Tab Json Data" + createNode1.ToString());
+        Debug.Log("Quest Tab Json Data" + availableQuests.ToString());
 
         Container.scrollView = transform.Find("QuestItemScroller").GetComponent<UIScrollView>();
-        for (int i = 0; i < createNode1.Count; i++)
+        for (int i = 0; i < availableQuests.Count; i++)
         {
-            if (((string)createNode1[i]["category"]).CompareTo(currentButtonName) == 0)
+            if (((string)availableQuests[i]["category"]).CompareTo(currentButtonName) == 0)
             {
 
-                GameObject dd = NGUITools.AddChild(transform.Find("QuestItemScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestItem"));
-                dd.name = createNode1[i]["code"];
+                GameObject questItem = NGUITools.AddChild(transform.Find("QuestItemScroller").gameObject, (GameObject)Resources.Load("Prefabs/UIItemControls/QuestItem"));
+                questItem.name = availableQuests[i]["code"];
 
 
-                Transform temp_Item_templateTabBar = dd.transform.Find("questTabBar");
+                Transform temp_Item_templateTabBar = questItem.transform.Find("questTabBar");
 
                 if (temp_Item_templateTabBar != null)
                 {
 
                     float y = count * (temp_Item_templateTabBar.GetComponent<UITexture>().height) * -1;
 
-                    dd.transform.localPosition = new Vector3(0, y, 0);
+                    questItem.transform.localPosition = new Vector3(0, y, 0);
                     temp_Item_templateTabBar.GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "template");
-                    dd.transform.Find("questProgressBar").Find("questProgressBarBG").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "mastery");
-                    float mastery = float.Parse(createNode1[i]["mastery"]);
-                    float mastery_progress = float.Parse(createNode1[i]["mastery_progress"]);
+                    questItem.transform.Find("questProgressBar").Find("questProgressBarBG").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "mastery");
+                    float mastery = float.Parse(availableQuests[i]["mastery"]);
+                    float mastery_progress = float.Parse(availableQuests[i]["mastery_progress"]);
 
-                    dd.transform.Find("questProgressBar").GetComponent<UIProgressBar>().value = mastery_progress / mastery;
+                    questItem.transform.Find("questProgressBar").GetComponent<UIProgressBar>().value = mastery_progress / mastery;
 
 
-                    dd.transform.Find("questInt").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "questint");
-                    dd.transform.Find("questInt").Find("questIntLbl").GetComponent<UILabel>().text = createNode1[i]["intellect"];
-                    if (Mathf.RoundToInt(float.Parse(profileData["intellect"])) < Mathf.RoundToInt(float.Parse(createNode1[i]["intellect"])))
+                    questItem.transform.Find("questInt").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "questint");
+                    questItem.transform.Find("questInt").Find("questIntLbl").GetComponent<UILabel>().text = availableQuests[i]["intellect"];
+                    if (Mathf.RoundToInt(float.Parse(profileData["intellect"])) < Mathf.RoundToInt(float.Parse(availableQuests[i]["intellect"])))
                     {
-                        dd.transform.Find("questInt").Find("RedOut").GetComponent<UITexture>().mainTexture = skin.getImageByName("RedOut");
-                        dd.transform.Find("questInt").Find("RedOut").gameObject.SetActive(true);
+                        questItem.transform.Find("questInt").Find("RedOut").GetComponent<UITexture>().mainTexture = skin.getImageByName("RedOut");
+                        questItem.transform.Find("questInt").Find("RedOut").gameObject.SetActive(true);
                     }
 
 
 
-                    dd.transform.Find("questGold").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "questgold");
-                    dd.transform.Find("questGold").Find("questGoldLbl").GetComponent<UILabel>().text = createNode1[i]["reward_gold_min"];
+                    questItem.transform.Find("questGold").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "questgold");
+                    questItem.transform.Find("questGold").Find("questGoldLbl").GetComponent<UILabel>().text = availableQuests[i]["reward_gold_min"];
 
-                    dd.transform.Find("questRedOut").Find("questRedOutLbl").GetComponent<UILabel>().text = createNode1[i]["reward_exp"];
+                    questItem.transform.Find("questRedOut").Find("questRedOutLbl").GetComponent<UILabel>().text = availableQuests[i]["reward_exp"];
 
-                    dd.transform.Find("RiskLbl").GetComponent<UILabel>().text = sRiskLevelNames[int.Parse(createNode1[i]["risk_level"])];
-
-
-                    dd.transform.Find("questDescription").GetComponent<UILabel>().text = createNode1[i]["description"];
-
-                    Debug.Log("Quest image name " + createNode1[i]["image"]);
-                    StartCoroutine(GameManager.Instance.DownloadTexture(dd.transform.Find("questImage").GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/Quests/" + createNode1[i]["image"], createNode1[i]["image"]));
-
-                    skin.setLabel(dd.transform.Find("questDescription").gameObject, screenName, "description");
+                    questItem.transform.Find("RiskLbl").GetComponent<UILabel>().text = sRiskLevelNames[int.Parse(availableQuests[i]["risk_level"])];
 
 
-                    if (createNode1[i]["unowned_gear"][0] != null || createNode1[i]["unowned_property"][0] != null || (Mathf.RoundToInt(float.Parse(profileData["intellect"])) < Mathf.RoundToInt(float.Parse(createNode1[i]["intellect"]))))
+                    questItem.transform.Find("questDescription").GetComponent<UILabel>().text = availableQuests[i]["description"];
+
+                    Debug.Log("Quest image name " + availableQuests[i]["image"]);
+                    StartCoroutine(GameManager.Instance.DownloadTexture(questItem.transform.Find("questImage").GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/Quests/" + availableQuests[i]["image"], availableQuests[i]["image"]));
+
+                    skin.setLabel(questItem.transform.Find("questDescription").gameObject, screenName, "description");
+
+
+                    if (availableQuests[i]["unowned_gear"][0] != null || availableQuests[i]["unowned_property"][0] != null || (Mathf.RoundToInt(float.Parse(profileData["intellect"])) < Mathf.RoundToInt(float.Parse(availableQuests[i]["intellect"]))))
                     {
-                        dd.transform.Find("beginButton").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "begin_image");
-                        dd.transform.Find("beginButton").GetComponent<UIButton>().isEnabled = false;
+                        questItem.transform.Find("beginButton").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "begin_image");
+                        questItem.transform.Find("beginButton").GetComponent<UIButton>().isEnabled = false;
 
                     }
                     else
                     {
 
 
-                        dd.transform.Find("beginButton").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "begin_image");
-                        EventDelegate.Add(dd.transform.Find("beginButton").GetComponent<UIButton>().onClick, BeginQuestClicked);
+                        questItem.transform.Find("beginButton").GetComponent<UITexture>().mainTexture = skin.getImage(screenName, "begin_image");
+                        EventDelegate.Add(questItem.transform.Find("beginButton").GetComponent<UIButton>().onClick, BeginQuestClicked);
                     }
 
-                    if (createNode1[i]["property_req"].Count > 0)
+                    if (availableQuests[i]["property_req"].Count > 0)
                     {
-                        string[] questPropReqImages = createNode1[i]["property_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
-                        Transform QuestRequiresTemplateMainBox = dd.transform.Find("QuestRequires");
+                        string[] questPropReqImages = availableQuests[i]["property_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
+                        Transform QuestRequiresTemplateMainBox = questItem.transform.Find("QuestRequires");
 
                         if (QuestRequiresTemplateMainBox != null)
                         {
-                            if (createNode1[i]["unowned_property"][0] != null)
+                            if (availableQuests[i]["unowned_property"][0] != null)
                             {
-                                for (int j = 0; j < createNode1[i]["property_req"].Count; j++)
+                                for (int j = 0; j < availableQuests[i]["property_req"].Count; j++)
                                 {
-                                    for (int k = 0; k < createNode1[i]["unowned_property"].Count; k++)
+                                    for (int k = 0; k < availableQuests[i]["unowned_property"].Count; k++)
                                     {
-                                        if (createNode1[i]["property_req"][j][0].ToString().Equals(createNode1[i]["unowned_property"][k].ToString()))
+                                        if (availableQuests[i]["property_req"][j][0].ToString().Equals(availableQuests[i]["unowned_property"][k].ToString()))
                                         {
-                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + questPropReqImages[j], createNode1[i]["property_req_name"][j]));
+                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + questPropReqImages[j], availableQuests[i]["property_req_name"][j]));
                                             QuestRequiresTemplateMainBox.Find(j.ToString()).Find("RedOut").GetComponent<UITexture>().mainTexture = skin.getImageByName("RedOut");
                                             QuestRequiresTemplateMainBox.Find(j.ToString()).Find("RedOut").gameObject.SetActive(true);
                                             QuestRequiresTemplateMainBox.Find(j.ToString()).gameObject.SetActive(true);
-                                            if (int.Parse(createNode1[i]["property_req"][j][1]) > 1)
+                                            if (int.Parse(availableQuests[i]["property_req"][j][1]) > 1)
                                             {
                                                 QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").gameObject.SetActive(true);
-                                                QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").GetComponent<UILabel>().text = "X" + createNode1[i]["property_req"][j][1];
+                                                QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").GetComponent<UILabel>().text = "X" + availableQuests[i]["property_req"][j][1];
                                             }
                                             break;
                                         }
@@ -372,14 +372,14 @@ public class QuestControl : MonoBehaviour
 
                             if (questPropReqImages[0].Length > 0)
                             {
-                                for (int j = 0; j < createNode1[i]["property_req"].Count; j++)
+                                for (int j = 0; j < availableQuests[i]["property_req"].Count; j++)
                                 {
-                                    StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + questPropReqImages[j], createNode1[i]["property_req_name"][j]));
+                                    StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + questPropReqImages[j], availableQuests[i]["property_req_name"][j]));
                                     QuestRequiresTemplateMainBox.Find(j.ToString()).gameObject.SetActive(true);
-                                    if (int.Parse(createNode1[i]["property_req"][j][1]) > 1)
+                                    if (int.Parse(availableQuests[i]["property_req"][j][1]) > 1)
                                     {
                                         QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").gameObject.SetActive(true);
-                                        QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").GetComponent<UILabel>().text = "X" + createNode1[i]["property_req"][j][1];
+                                        QuestRequiresTemplateMainBox.transform.Find(j.ToString()).Find("unownedPropertyCount").GetComponent<UILabel>().text = "X" + availableQuests[i]["property_req"][j][1];
                                     }
                                 }
                             }
@@ -387,56 +387,56 @@ public class QuestControl : MonoBehaviour
                         }
                     }
 
-                    string[] questRewardGearImages = createNode1[i]["reward_gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
+                    string[] questRewardGearImages = availableQuests[i]["reward_gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
 
-                    if (createNode1[i]["reward_gear_names"].Count > 0)
+                    if (availableQuests[i]["reward_gear_names"].Count > 0)
                     {
-                        Transform QuestRewardsTemplateMainBox = dd.transform.Find("QuestRewards");
+                        Transform QuestRewardsTemplateMainBox = questItem.transform.Find("QuestRewards");
                         if (QuestRewardsTemplateMainBox != null)
                         {
-                            for (int j = 0; j < createNode1[i]["reward_gear_names"].Count; j++)
+                            for (int j = 0; j < availableQuests[i]["reward_gear_names"].Count; j++)
                             {
                                 if (questRewardGearImages != null)
                                 {
-                                    StartCoroutine(GameManager.Instance.DownloadTexture(QuestRewardsTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questRewardGearImages[j], createNode1[i]["reward_gear_names"][j]));
+                                    StartCoroutine(GameManager.Instance.DownloadTexture(QuestRewardsTemplateMainBox.Find(j.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questRewardGearImages[j], availableQuests[i]["reward_gear_names"][j]));
                                     QuestRewardsTemplateMainBox.Find(j.ToString()).gameObject.SetActive(true);
                                 }
                             }
                         }
                     }
 
-                    if (createNode1[i]["gear_req"].Count > 0)
+                    if (availableQuests[i]["gear_req"].Count > 0)
                     {
 
-                        string[] questGearImages = createNode1[i]["gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
-                        Transform QuestRequiresTemplateMainBox = dd.transform.Find("QuestRequires");
+                        string[] questGearImages = availableQuests[i]["gear_images"].Value.Split(new string[] { "," }, StringSplitOptions.None);
+                        Transform QuestRequiresTemplateMainBox = questItem.transform.Find("QuestRequires");
 
                         if (QuestRequiresTemplateMainBox != null)
                         {
-                            if (createNode1[i]["unowned_gear"][0] != null)
+                            if (availableQuests[i]["unowned_gear"][0] != null)
                             {
-                                for (int j = 0; j < createNode1[i]["gear_req"].Count; j++)
+                                for (int j = 0; j < availableQuests[i]["gear_req"].Count; j++)
                                 {
-                                    for (int k = 0; k < createNode1[i]["unowned_gear"].Count; k++)
+                                    for (int k = 0; k < availableQuests[i]["unowned_gear"].Count; k++)
                                     {
 
-                                        int templateQuestGearRequirCount = createNode1[i]["property_req_name"].Count + j;
-                                        if (createNode1[i]["gear_req"][j][0].ToString().Equals(createNode1[i]["unowned_gear"][k].ToString()))
+                                        int templateQuestGearRequirCount = availableQuests[i]["property_req_name"].Count + j;
+                                        if (availableQuests[i]["gear_req"][j][0].ToString().Equals(availableQuests[i]["unowned_gear"][k].ToString()))
                                         {
-                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questGearImages[j], createNode1[i]["gear_req_name"][j]));
+                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questGearImages[j], availableQuests[i]["gear_req_name"][j]));
 
                                             QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).Find("RedOut").GetComponent<UITexture>().mainTexture = skin.getImageByName("RedOut");
                                             QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).Find("RedOut").gameObject.SetActive(true);
                                             QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).gameObject.SetActive(true);
-                                            if (int.Parse(createNode1[i]["gear_req"][j][1]) > 1)
+                                            if (int.Parse(availableQuests[i]["gear_req"][j][1]) > 1)
                                             {
                                                 QuestRequiresTemplateMainBox.transform.Find(templateQuestGearRequirCount.ToString()).Find("unownedGearCount").gameObject.SetActive(true);
-                                                QuestRequiresTemplateMainBox.transform.Find(templateQuestGearRequirCount.ToString()).Find("unownedGearCount").GetComponent<UILabel>().text = "X" + createNode1[i]["gear_req"][j][1];
+                                                QuestRequiresTemplateMainBox.transform.Find(templateQuestGearRequirCount.ToString()).Find("unownedGearCount").GetComponent<UILabel>().text = "X" + availableQuests[i]["gear_req"][j][1];
                                             }
                                         }
                                         else
                                         {
-                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questGearImages[j], createNode1[i]["gear_req_name"][j]));
+                                            StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questGearImages[j], availableQuests[i]["gear_req_name"][j]));
                                             QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).gameObject.SetActive(true);
                                         }
 
@@ -445,25 +445,25 @@ public class QuestControl : MonoBehaviour
                                 }
                             }
 
-                            for (int j = 0; j < createNode1[i]["gear_req"].Count; j++)
+                            for (int j = 0; j < availableQuests[i]["gear_req"].Count; j++)
                             {
-                                int templateQuestGearRequirCount = createNode1[i]["property_req_name"].Count + j;
-                                Debug.Log("prop count plus gear :: " + templateQuestGearRequirCount + " Propert req count : " + createNode1[i]["property_req"].Count + " ger Temp req count" + j + " Propert count array " + createNode1[i]["property_req"]);
-                                if (((string)createNode1[i]["gear_req"][j][0]).CompareTo("X_0000") == 0)
+                                int templateQuestGearRequirCount = availableQuests[i]["property_req_name"].Count + j;
+                                Debug.Log("prop count plus gear :: " + templateQuestGearRequirCount + " Propert req count : " + availableQuests[i]["property_req"].Count + " ger Temp req count" + j + " Propert count array " + availableQuests[i]["property_req"]);
+                                if (((string)availableQuests[i]["gear_req"][j][0]).CompareTo("X_0000") == 0)
                                 {
                                     continue;
                                 }
-                                StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questGearImages[j], createNode1[i]["gear_req_name"][j]));
+                                StartCoroutine(GameManager.Instance.DownloadTexture(QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + questGearImages[j], availableQuests[i]["gear_req_name"][j]));
                                 QuestRequiresTemplateMainBox.Find(templateQuestGearRequirCount.ToString()).gameObject.SetActive(true);
-                                if (int.Parse(createNode1[i]["gear_req"][j][1]) > 1)
+                                if (int.Parse(availableQuests[i]["gear_req"][j][1]) > 1)
                                 {
                                     QuestRequiresTemplateMainBox.transform.Find(templateQuestGearRequirCount.ToString()).Find("unownedGearCount").gameObject.SetActive(true);
-                                    QuestRequiresTemplateMainBox.transform.Find(templateQuestGearRequirCount.ToString()).Find("unownedGearCount").GetComponent<UILabel>().text = "X" + createNode1[i]["gear_req"][j][1];
+                                    QuestRequiresTemplateMainBox.transform.Find(templateQuestGearRequirCount.ToString()).Find("unownedGearCount").GetComponent<UILabel>().text = "X" + availableQuests[i]["gear_req"][j][1];
                                 }
                             }
                         }
                     }
-                    EventDelegate.Add(dd.transform.Find("questTabBar").GetComponent<UIButton>().onClick, TabBarClicked);
+                    EventDelegate.Add(questItem.transform.Find("questTabBar").GetComponent<UIButton>().onClick, TabBarClicked);
                     count++;
                 }
 
@@ -498,7 +498,7 @@ public class QuestControl : MonoBehaviour
         float xposition = 0;
 
 
-        string name = templateDetailItemTemplate.name;
+        string questCode = templateDetailItemTemplate.name;
         String screenName = "quest_detail_navigation";
 
         string screenNameGear = "quest_item_report";
@@ -522,7 +522,7 @@ public class QuestControl : MonoBehaviour
 
         for (int i = 0; i < questMainJson.Count; i++)
         {
-            if (String.Equals((string)questMainJson[i]["code"], name))
+            if (String.Equals((string)questMainJson[i]["code"], questCode))
             {
                 currentButtonName = questMainJson[i]["category"];
 
@@ -617,15 +617,15 @@ public class QuestControl : MonoBehaviour
                         skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
-                        GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+                        GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
                         if (questMainJson[i]["reward_gear_images"] != null)
                         {
-                            StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[j], sRewardImages[j]));
+                            StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[j], sRewardImages[j]));
                         }
                         else
                         {
-                            StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sGearImages[j], sGearImages[j]));
+                            StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sGearImages[j], sGearImages[j]));
 
                         }
 
@@ -696,11 +696,11 @@ public class QuestControl : MonoBehaviour
 
 
 
-                        GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+                        GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
                         if (questMainJson[i]["property_req_name"] != null)
                         {
-                            StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + sRewardImages[j], sRewardImages[j]));
+                            StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/properties/" + sRewardImages[j], sRewardImages[j]));
                         }
 
 
@@ -777,11 +777,11 @@ public class QuestControl : MonoBehaviour
                             }
                         }
 
-                        GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+                        GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
                         if (questMainJson[i]["gear_req_name"] != null)
                         {
-                            StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sGearImages[j], sGearImages[j]));
+                            StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sGearImages[j], sGearImages[j]));
                         }
 
 
@@ -813,7 +813,7 @@ public class QuestControl : MonoBehaviour
     public void TabBarClicked()
     {
         clearScrollView();
-        JSONNode createNode1 = PlayerManager.Instance.questsToDo;
+        JSONNode availableQuests = PlayerManager.Instance.questsToDo;
 
         if (((UIButton.current).transform.parent).name == "QestNav")
         {
@@ -858,7 +858,7 @@ public class QuestControl : MonoBehaviour
         itemFactory.removeLoadingView();
         if (Response.Equals(string.Empty) && Response.Length < 1)
         {
-            itemFactory.addMessageBox((string)settingsParse.getString("quest_transaction_failed"), (string)settingsParse.getString("quest_transaction_failed_message"));
+            itemFactory.addMessageBox(settingsParse.getString("quest_transaction_failed"), settingsParse.getString("quest_transaction_failed_message"));
         }
         else
         {
@@ -983,11 +983,11 @@ public class QuestControl : MonoBehaviour
                 skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
-                GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+                GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
                 if (encounter["gear_image"] != null)
                 {
-                    StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + encounter["gear_image"], encounter["gear_image"]));
+                    StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + encounter["gear_image"], encounter["gear_image"]));
                 }
 
 
@@ -1007,10 +1007,10 @@ public class QuestControl : MonoBehaviour
 
             completeQuestScreen.transform.Find("successFailure").Find("questMasteryProgress").GetComponent<UITexture>().mainTexture = skin.getImageByName("Quest_MasteryFull");
 
-            float mastery1 = float.Parse(mastery["mastery"]);
+            float masteryTotal = float.Parse(mastery["mastery"]);
             float mastery_progress = float.Parse(mastery["mastery_progress"]);
 
-            completeQuestScreen.transform.Find("successFailure").Find("questMasteryProgress").GetComponent<UIProgressBar>().value = mastery_progress / mastery1;
+            completeQuestScreen.transform.Find("successFailure").Find("questMasteryProgress").GetComponent<UIProgressBar>().value = mastery_progress / masteryTotal;
 
         }
         else
@@ -1043,8 +1043,7 @@ public class QuestControl : MonoBehaviour
 
         if (encounterHeight > 0)
         {
-            float symbolMove = encounterHeight;
-            float tempPosition = yposition - symbolMove;
+            float tempPosition = yposition - encounterHeight;
 
             if (encounter["gear_name"].Value == string.Empty || encounter["gear_name"] == null)
             {
@@ -1085,11 +1084,11 @@ public class QuestControl : MonoBehaviour
             skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
-            GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+            GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
             if (rewards["reward_gear_image"] != null)
             {
-                StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
+                StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
             }
 
 
@@ -1134,11 +1133,11 @@ public class QuestControl : MonoBehaviour
             skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
-            GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+            GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
             if (gear["reward_gear_image"] != null)
             {
-                StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
+                StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
             }
 
             if (yLowestPosition == 0)
@@ -1183,11 +1182,11 @@ public class QuestControl : MonoBehaviour
             skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
-            GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+            GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
             if (Rare_gear["rare_gear_image"] != null)
             {
-                StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
+                StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
             }
 
             if (yLowestPosition == 0)
@@ -1233,11 +1232,11 @@ public class QuestControl : MonoBehaviour
             skin.setLabel(templateItemBar.transform.Find("questItemBarDescription").gameObject, screenNameGear, "description");
 
 
-            GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+            GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
             if (mastery["reward_mastery_image"] != null)
             {
-                StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
+                StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + sRewardImages[0], sRewardImages[0]));
             }
 
 
@@ -1272,9 +1271,9 @@ public class QuestControl : MonoBehaviour
 
 
 
-            GameObject gameObject = templateItemBar.transform.Find("questItemBarImage").gameObject;
+            GameObject itemBarImage = templateItemBar.transform.Find("questItemBarImage").gameObject;
 
-            StartCoroutine(GameManager.Instance.DownloadTexture(gameObject.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + "gold.png", "gold.png"));
+            StartCoroutine(GameManager.Instance.DownloadTexture(itemBarImage.GetComponent<UITexture>(), "http://egame.game-assets.example/static/elysiumclient/iphoneX2/gear/" + "gold.png", "gold.png"));
 
             if (yLowestPosition == 0)
             {
