@@ -169,30 +169,30 @@ public class OlympianControl: MonoBehaviour
             long tribute_coin = System.Convert.ToInt64 (float.Parse((string)SimpleJSON.JSONNode.Parse(GameManager.Instance.profileResponse)["tribute_points"]));
 
 
-            string screenName1 = "tribute_points_item";
-            string screenName2 = "shop_item";
+            string tributeSkinType = "tribute_points_item";
+            string shopSkinType = "shop_item";
 
 
 
-            string image3 = "recruit_item";
+            string recruitSkinType = "recruit_item";
           
 
            
             backgroundImage.GetComponent<UITexture>().mainTexture = skin.getImageByName("background");
-            background.GetComponent<UITexture>().mainTexture = skin.getImage(screenName1, "background");
+            background.GetComponent<UITexture>().mainTexture = skin.getImage(tributeSkinType, "background");
 
 
-            invite.GetComponent<UITexture>().mainTexture = skin.getImage(image3, "invite_image");
+            invite.GetComponent<UITexture>().mainTexture = skin.getImage(recruitSkinType, "invite_image");
            
            
             tributeDescription.text = "Use tribute coins to receive powerful bonuses.";
-            skin.setLabel(tributeDescription.gameObject, screenName2, "cost");
+            skin.setLabel(tributeDescription.gameObject, shopSkinType, "cost");
 
             tribute.text = "Tribute Coins";
-            skin.setLabel(tribute.gameObject, screenName1, "points");
+            skin.setLabel(tribute.gameObject, tributeSkinType, "points");
 
             tributeCoins.text = tribute_coin.ToString();
-            skin.setLabel(tributeCoins.gameObject, screenName1, "points");
+            skin.setLabel(tributeCoins.gameObject, tributeSkinType, "points");
 
         }
     }
@@ -211,9 +211,8 @@ public class OlympianControl: MonoBehaviour
             dictionary.Add("description", (string)data[index]["description"]);
             dictionary.Add("cost", (string)data[index]["cost"]);
             dictionary.Add("name", "ShopItem");
-            GameObject refer = transform.Find("ScrollViewOlympians").Find("Item").gameObject;
-            GameObject rowvalues = itemFactory.GetUIItem(dictionary);
-            GameObject row = NGUITools.AddChild(refer, rowvalues);
+            GameObject itemParent = transform.Find("ScrollViewOlympians").Find("Item").gameObject;
+            GameObject row = NGUITools.AddChild(itemParent, itemFactory.GetUIItem(dictionary));
             float height = row.transform.Find("box").gameObject.GetComponent<UIWidget>().height;
           
             Camera component = GameObject.Find("Camera").GetComponent<Camera>();
@@ -241,10 +240,10 @@ public class OlympianControl: MonoBehaviour
 
     void SendRequest()
     {
-        string texts = inviteField.GetComponent<UIInput>().value;
+        string armyCode = inviteField.GetComponent<UIInput>().value;
 
         Dictionary<string, string> requestData = new Dictionary<string, string>();
-        requestData.Add("army_code", texts);
+        requestData.Add("army_code", armyCode);
 
         DelegateManager.ResponseDelegate responseHandler = (DelegateManager.ResponseDelegate)(inviteResponse);
         Rest.callAPI(requestData, RestAPICaller.APIType.INVITE_CITIZEN, responseHandler);
@@ -553,8 +552,7 @@ public class OlympianControl: MonoBehaviour
     void reassignPoints()
     {
         Debug.Log(" reassign points function");
-        string data = GameManager.Instance.profileResponse;
-        SimpleJSON.JSONNode data1 = SimpleJSON.JSONNode.Parse(data);
+        SimpleJSON.JSONNode profile = SimpleJSON.JSONNode.Parse(GameManager.Instance.profileResponse);
         //Initial point values
         //Attack
         //Defense
@@ -566,26 +564,26 @@ public class OlympianControl: MonoBehaviour
         DoneButton.GetComponent<UITexture>().mainTexture = skin.getImageByName("Done");
         DoneButton.GetComponent<UIButton>().isEnabled = false;        
         initialSkillPoints = new[] {
-                int.Parse((string)data1["attack_skill"]),
-                int.Parse((string)data1["defense_skill"]),
-                int.Parse((string)data1["max_intellect"]),
-                int.Parse((string)data1["max_health"]),
-                int.Parse((string)data1["max_energy"])
+                int.Parse((string)profile["attack_skill"]),
+                int.Parse((string)profile["defense_skill"]),
+                int.Parse((string)profile["max_intellect"]),
+                int.Parse((string)profile["max_health"]),
+                int.Parse((string)profile["max_energy"])
             };
         currentSkillPoints = new[] { 
-                int.Parse((string)data1["attack_skill"]),
-                int.Parse((string)data1["defense_skill"]),
-                int.Parse((string)data1["max_intellect"]),
-                int.Parse((string)data1["max_health"]),
-                int.Parse((string)data1["max_energy"])
+                int.Parse((string)profile["attack_skill"]),
+                int.Parse((string)profile["defense_skill"]),
+                int.Parse((string)profile["max_intellect"]),
+                int.Parse((string)profile["max_health"]),
+                int.Parse((string)profile["max_energy"])
             };
 
         //Initialized
-        usersAttackValue.text = (string)data1["attack_skill"];
-        usersDefenseValue.text = (string)data1["defense_skill"];
-        usersIntellectValue.text = (string)data1["max_intellect"];
-        usersHealthValue.text = (string)data1["max_health"];
-        usersEnergyValue.text = (string)data1["max_energy"];
+        usersAttackValue.text = (string)profile["attack_skill"];
+        usersDefenseValue.text = (string)profile["defense_skill"];
+        usersIntellectValue.text = (string)profile["max_intellect"];
+        usersHealthValue.text = (string)profile["max_health"];
+        usersEnergyValue.text = (string)profile["max_energy"];
         pointsToDistribute = 0;
         pointsReassigned = 0;
         renderSkillsView();

@@ -24,7 +24,7 @@ public class PropertiesControl : MonoBehaviour
 	double sec = 0.0;
 	float fraction = 0.0f;
 	float timecount = 0.0f;
-	double starttime;
+	double secondsLeft;
 	DateTime dt = new DateTime () ;
 
 	// Use this for initialization
@@ -52,18 +52,18 @@ public class PropertiesControl : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		TimeSpan ts3 = dt - DateTime.Now;
-		if (ts3.TotalSeconds >= 0) {
-			min = (starttime / 60);
-			sec = (starttime % 60);
-			timeRemaining.text = "Time Remaining: " + string.Format ("{00:00}:{1:00}", (int)ts3.TotalMinutes, ts3.Seconds);
-			starttime = (ts3.TotalSeconds);
+		TimeSpan timeLeft = dt - DateTime.Now;
+		if (timeLeft.TotalSeconds >= 0) {
+			min = (secondsLeft / 60);
+			sec = (secondsLeft % 60);
+			timeRemaining.text = "Time Remaining: " + string.Format ("{00:00}:{1:00}", (int)timeLeft.TotalMinutes, timeLeft.Seconds);
+			secondsLeft = (timeLeft.TotalSeconds);
 		} else {
 			JSONNode profileResponseJson = JSON.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
 			Debug.Log(SingeltonBase<GameManager>.Instance.profileResponse);
-			starttime = double.Parse((string)profileResponseJson["timers"]["gold_seconds_left"]);
+			secondsLeft = double.Parse((string)profileResponseJson["timers"]["gold_seconds_left"]);
 
-			dt= DateTime.Now.AddSeconds(starttime);
+			dt= DateTime.Now.AddSeconds(secondsLeft);
 		}
 	}
 
@@ -202,7 +202,7 @@ public class PropertiesControl : MonoBehaviour
 	}
 
 	void ValueChanges(){
-		string popupName = UIInput.current.transform.parent.gameObject.name;
+		string propertyCode = UIInput.current.transform.parent.gameObject.name;
 		GameObject obj = UIInput.current.transform.parent.gameObject;
 		JSONNode all = SingeltonBase<PlayerManager>.Instance.getPropertyToBuy ();
 		JSONNode ownedProperties = SingeltonBase<PlayerManager>.Instance.getOwnedProperties ();
@@ -212,10 +212,10 @@ public class PropertiesControl : MonoBehaviour
 		}
 		for (int i = 0; i < all.Count; i++) {
 			double UnitCost = 0;
-			if(popupName.CompareTo((string)all [i] ["code"]) == 0){
+			if(propertyCode.CompareTo((string)all [i] ["code"]) == 0){
 				if(ownedNames.Contains(((object)all [i] ["name"]).ToString())){
 					for (int j = 0; j < ownedProperties.Count; j++) {
-						if(popupName.CompareTo((string)ownedProperties[j] ["code"]) == 0){
+						if(propertyCode.CompareTo((string)ownedProperties[j] ["code"]) == 0){
 							string inputValueTemp = obj.transform.Find("propertyAmountField").GetComponent<UIInput>().value;
 							if(inputValueTemp.Equals(string.Empty)){
 								return;
@@ -230,14 +230,14 @@ public class PropertiesControl : MonoBehaviour
 									
 								}
 								
-								double sellCountTemp = 0;
+								double sellCostTemp = 0;
 								for(int k = ownedCountTemp ;k >0 && k>ownedCountTemp - amountTemp ;k--){	
 									
-									sellCountTemp +=unit_cost(baseCost,k)*0.5d;
+									sellCostTemp +=unit_cost(baseCost,k)*0.5d;
 									
 								}
 								if(Mathf.RoundToInt( float.Parse (obj.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value))>0){
-									obj.transform.Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(sellCountTemp).ToString();
+									obj.transform.Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(sellCostTemp).ToString();
 									obj.transform.Find ("buyButton").Find ("buyButtonValue").GetComponent<UILabel> ().text = Math.Round (UnitCost).ToString();
 								}
 							}catch(System.Exception){
@@ -294,7 +294,7 @@ public class PropertiesControl : MonoBehaviour
 		
 		GameObject parentObject = UIButton.current.transform.parent.gameObject;
 		Debug.Log("Property object name ...!!!    "+parentObject.name);
-		string temp ;
+		string amount ;
 		try{
 
 			double tempValue = double.Parse( parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value.ToString());
@@ -304,28 +304,28 @@ public class PropertiesControl : MonoBehaviour
 				parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value = "1";
 			}
 
-			temp = parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value;
+			amount = parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value;
 
 
 			Code = parentObject.name;
 			Value =  parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value;
 		}catch(System.Exception){
 			parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value = "1";
-			temp = parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value;
+			amount = parentObject.transform.Find("propertyAmountField").GetComponent<UIInput>().value;
 		}
 
 
 		JSONNode profileResponseJson = JSON.Parse(profileResponse);
 
 
-		if (double.Parse(temp) > 0) {
+		if (double.Parse(amount) > 0) {
 			string propertyName =  parentObject.transform.Find("farm").GetComponent<UILabel>().text;
 			Dictionary<string, string> dictTemp = new Dictionary<string, string>();
-			dictTemp.Add ("amount", temp);
+			dictTemp.Add ("amount", amount);
 			dictTemp.Add ("buy", "1");
 			dictTemp.Add ("property_name", propertyName);
 						nameOfElementBoughtOrSold = propertyName;
-						Debug.Log("Input field value \t\t\t\t " + temp+"  property " + propertyName);
+						Debug.Log("Input field value \t\t\t\t " + amount+"  property " + propertyName);
 			DelegateManager.ResponseDelegate onResponse = new DelegateManager.ResponseDelegate (propertyReport);
 			Rest.callAPI (dictTemp, RestAPICaller.APIType.BUY_PROPERTY, onResponse);
 		} else {
@@ -340,7 +340,7 @@ public class PropertiesControl : MonoBehaviour
 		string selllValue =  parentObject.transform.Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text;
 		if (double.Parse(selllValue) > 0) { 
 			JSONNode dataJson = SingeltonBase<PlayerManager>.Instance.getPropertyToBuy();
-			string temp ;
+			string amount ;
 			try {
 				double tempValue = double.Parse (parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value.ToString ());
 				if (tempValue < 1) {
@@ -348,23 +348,23 @@ public class PropertiesControl : MonoBehaviour
 				} else if (tempValue > double.Parse (parentObject.transform.Find ("ownedLabelValue").GetComponent<UILabel> ().text)) {
 					parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value = parentObject.transform.Find ("ownedLabelValue").GetComponent<UILabel> ().text;
 				}
-				temp = parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value;
+				amount = parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value;
 
 				Code = parentObject.name;
 				Value = parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value;
 			} catch (System.Exception) {
 				parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value = "1";
-				temp = parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value;
+				amount = parentObject.transform.Find ("propertyAmountField").GetComponent<UIInput> ().value;
 			}
 			string propertyName =  parentObject.transform.Find("farm").GetComponent<UILabel>().text;
 			Dictionary<string, string> dictTemp1 = new Dictionary<string, string>();
-			dictTemp1.Add ("amount", temp);
+			dictTemp1.Add ("amount", amount);
 			dictTemp1.Add ("buy", "0");
 			dictTemp1.Add ("property_name", propertyName);
 			nameOfElementBoughtOrSold = propertyName;
 			dictTemp = dictTemp1;
 			DelegateManager.ResponseDelegate onResponse = new DelegateManager.ResponseDelegate (sellProperty);
-			itemFactory.addAlertBox("Sell Property","Really sell "+temp+" "+propertyName+"?",onResponse);
+			itemFactory.addAlertBox("Sell Property","Really sell "+amount+" "+propertyName+"?",onResponse);
 		}else{
 			parentObject.transform.Find("propertyAmountField").Find("depositLabel").GetComponent<UILabel>().text = "0";
 		}
@@ -419,11 +419,11 @@ public class PropertiesControl : MonoBehaviour
 		}
 
 		cellBackgroundTitle.text = "Total Income From Property = " +amount;
-		GameObject mainmenu = gameObject.transform.Find("ScrollViewProperties").gameObject;
+		GameObject scrollView = gameObject.transform.Find("ScrollViewProperties").gameObject;
 		for (int i = 0; i < all.Count; i++) {
 			string ownedCount = "0" ;
 			double UnitCost = 0;
-			double MaySellCountsTemp = 0;
+			double SellCost = 0;
 			double TopCost = 0.0;
 			string Exist="false";
 				if (((string)all [i] ["name"]).CompareTo (nameOfElementBoughtOrSold) == 0) {
@@ -445,10 +445,10 @@ public class PropertiesControl : MonoBehaviour
 
 							string propertyAmountTemp =string.Empty;
 							if(Code != string.Empty && Code == (string)all[i] ["code"]){
-								mainmenu.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().value = Value;
-								propertyAmountTemp = mainmenu.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().value;
+								scrollView.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().value = Value;
+								propertyAmountTemp = scrollView.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().value;
 							}else{
-								propertyAmountTemp = mainmenu.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().value;
+								propertyAmountTemp = scrollView.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().value;
 							}
 
 							amountTemp = Mathf.RoundToInt(float.Parse( propertyAmountTemp));
@@ -461,54 +461,54 @@ public class PropertiesControl : MonoBehaviour
 							}
 							for(int k = ownedCountTemp ;k >0 && k>ownedCountTemp - amountTemp ;k--){
 								
-								MaySellCountsTemp +=unit_cost(costTemp,k)*0.5f;
+								SellCost +=unit_cost(costTemp,k)*0.5f;
 							}
 							for(int k = ownedCountTemp ;k < ownedCountTemp+1 ;k++){
 								
 								TopCost += unit_cost (costTemp, k + 1f);
 							}
 							Debug.Log ("Property loop::  " + ((object)all [i] ["code"]).ToString()+" Property Code :: "+PropertyCode);
-							mainmenu.transform.Find((string)all [i] ["code"]).name = (string)all [i] ["code"];
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("farm").GetComponent<UILabel>().text = (string)all [i] ["name"];
+							scrollView.transform.Find((string)all [i] ["code"]).name = (string)all [i] ["code"];
+							scrollView.transform.Find((string)all [i] ["code"]).Find("farm").GetComponent<UILabel>().text = (string)all [i] ["name"];
 							if (Exist.CompareTo ("true") == 0) {
-								mainmenu.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = Math.Round(UnitCost).ToString();
-								mainmenu.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text = Math.Round(TopCost).ToString(); 
-								mainmenu.transform.Find((string)all [i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(MaySellCountsTemp).ToString();
+								scrollView.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = Math.Round(UnitCost).ToString();
+								scrollView.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text = Math.Round(TopCost).ToString(); 
+								scrollView.transform.Find((string)all [i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(SellCost).ToString();
 								Exist="false";
 							} else {
 								
-								mainmenu.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
-								mainmenu.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
+								scrollView.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
+								scrollView.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
 								
 							}
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("ownedLabelValue").GetComponent<UILabel>().text = ownedCount;
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("earnsLabelValue").GetComponent<UILabel>().text = (string)all [i] ["income"];
+							scrollView.transform.Find((string)all [i] ["code"]).Find("ownedLabelValue").GetComponent<UILabel>().text = ownedCount;
+							scrollView.transform.Find((string)all [i] ["code"]).Find("earnsLabelValue").GetComponent<UILabel>().text = (string)all [i] ["income"];
 							if(ownedCount == "0")
 							{
-									mainmenu.transform.Find((string)all[i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text ="0";
+									scrollView.transform.Find((string)all[i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text ="0";
 							}
 
-							EventDelegate.Add(mainmenu.transform.Find((string)all[i] ["code"]).Find("sellButton").GetComponent<UIButton>().onClick, new EventDelegate.Callback(sellPropertyDialogue));
-							EventDelegate.Add(mainmenu.transform.Find((string)all[i] ["code"]).Find("buyButton").GetComponent<UIButton>().onClick, new EventDelegate.Callback(buyProperty));
-							EventDelegate.Add(mainmenu.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().onChange, new EventDelegate.Callback(ValueChanges));
-							EventDelegate.Add(mainmenu.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().onSubmit, new EventDelegate.Callback(ValueSubmit));
+							EventDelegate.Add(scrollView.transform.Find((string)all[i] ["code"]).Find("sellButton").GetComponent<UIButton>().onClick, new EventDelegate.Callback(sellPropertyDialogue));
+							EventDelegate.Add(scrollView.transform.Find((string)all[i] ["code"]).Find("buyButton").GetComponent<UIButton>().onClick, new EventDelegate.Callback(buyProperty));
+							EventDelegate.Add(scrollView.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().onChange, new EventDelegate.Callback(ValueChanges));
+							EventDelegate.Add(scrollView.transform.Find((string)all[i] ["code"]).Find("propertyAmountField").GetComponent<UIInput>().onSubmit, new EventDelegate.Callback(ValueSubmit));
 
 							break;
 						}
 					}
 				} else {
-						mainmenu.transform.Find((string)all [i] ["code"]).Find("ownedLabelValue").GetComponent<UILabel>().text = "0";	
+						scrollView.transform.Find((string)all [i] ["code"]).Find("ownedLabelValue").GetComponent<UILabel>().text = "0";	
 						if (Exist.CompareTo ("true") == 0) {
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = Math.Round(UnitCost).ToString();
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text =  Math.Round(UnitCost).ToString();
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(MaySellCountsTemp).ToString();
+							scrollView.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = Math.Round(UnitCost).ToString();
+							scrollView.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text =  Math.Round(UnitCost).ToString();
+							scrollView.transform.Find((string)all [i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = Math.Round(SellCost).ToString();
 							Exist="false";
 							Debug.Log("Doesn't exist, false");
 						} else {
 
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
-							mainmenu.transform.Find((string)all [i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = "0";
+							scrollView.transform.Find((string)all [i] ["code"]).Find("buyButton").Find("buyButtonValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
+							scrollView.transform.Find((string)all [i] ["code"]).Find("costLabelValue").GetComponent<UILabel>().text = (string)all [i] ["base_cost"];
+							scrollView.transform.Find((string)all [i] ["code"]).Find("sellButton").Find("sellButtonValue").GetComponent<UILabel>().text = "0";
 
 						}
 				}
