@@ -35,17 +35,17 @@ public class CitizensControl : MonoBehaviour
     private JSONNode screenJson;
     private ScreenParser screen;
 
-    private PlayerManager UILayer;
+    private PlayerManager playerManager;
 
     void OnEnable()
     {
-        UILayer = SingeltonBase<PlayerManager>.Instance;
-        UILayer.OnPollDataUpdate += OnScreenChangeHandler;
+        playerManager = SingeltonBase<PlayerManager>.Instance;
+        playerManager.OnPollDataUpdate += OnScreenChangeHandler;
     }
     
     void OnDestroy()
     {
-        UILayer.OnPollDataUpdate -= OnScreenChangeHandler;
+        playerManager.OnPollDataUpdate -= OnScreenChangeHandler;
     }
 
     // Use this for initialization
@@ -70,7 +70,7 @@ public class CitizensControl : MonoBehaviour
 
     private void OnScreenChangeHandler()
     {
-        PlayerManager.UpdateScreens currentScreen = UILayer.GetScreenState();
+        PlayerManager.UpdateScreens currentScreen = playerManager.GetScreenState();
         
         switch (currentScreen) {
 
@@ -208,11 +208,11 @@ public class CitizensControl : MonoBehaviour
         string name = UIButton.current.transform.parent.name;
 
         if(name != null && name.Length > 1){
-            Dictionary<string, string> _params1 = new Dictionary<string, string>();
-            _params1.Add("accept", "true");
+            Dictionary<string, string> _params = new Dictionary<string, string>();
+            _params.Add("accept", "true");
 
             DelegateManager.ResponseDelegate resDelegate = accept_reject_Response;
-            Rest.callAPI(_params1, RestAPICaller.APIType.ACCEPT_ALL_REQUEST, resDelegate);
+            Rest.callAPI(_params, RestAPICaller.APIType.ACCEPT_ALL_REQUEST, resDelegate);
         }
     }
 
@@ -241,12 +241,12 @@ public class CitizensControl : MonoBehaviour
         string reject_request_id = UIButton.current.transform.parent.name;
         
         if(reject_request_id != null && reject_request_id.Length > 1){
-            Dictionary<string, string> _params1 = new Dictionary<string, string>();
-            _params1.Add("accept", "false");
-            _params1.Add("request_id", reject_request_id);
+            Dictionary<string, string> _params = new Dictionary<string, string>();
+            _params.Add("accept", "false");
+            _params.Add("request_id", reject_request_id);
 
             DelegateManager.ResponseDelegate resDelegate = accept_reject_Response;
-            Rest.callAPI(_params1, RestAPICaller.APIType.ACCETP_REQUEST, resDelegate);
+            Rest.callAPI(_params, RestAPICaller.APIType.ACCETP_REQUEST, resDelegate);
         }
     }
 
@@ -598,7 +598,7 @@ public class CitizensControl : MonoBehaviour
             for(int i = 0; (i < uiScrollView.transform.childCount); i++)
             {
 
-                if(uiScrollView.gameObject.transform.GetChild(i).name != "6"){
+                if(uiScrollView.gameObject.transform.GetChild(i).name != SingeltonBase<Constants>.Instance.CATEGORY_ID_CITIZEN_BROADCAST.ToString()){
                     Destroy(uiScrollView.transform.GetChild(i).gameObject);
                 }
 

@@ -46,14 +46,14 @@ public class MessageTab : MonoBehaviour
 			global::System.Collections.Generic.List<string> list = new global::System.Collections.Generic.List<string>();
 			if (SingeltonBase<GameManager>.Instance.RivalView)
 			{
-				SimpleJSON.JSONNode jSONNode = SimpleJSON.JSONNode.Parse(SingeltonBase<GameManager>.Instance.RivalResponse);
-				list.Add(jSONNode["rival_profile"]["name"]);
+				SimpleJSON.JSONNode rivalNode = SimpleJSON.JSONNode.Parse(SingeltonBase<GameManager>.Instance.RivalResponse);
+				list.Add(rivalNode["rival_profile"]["name"]);
 				dictionary.Add("to", list);
 			}
 			else
 			{
-				SimpleJSON.JSONNode jSONNode2 = SimpleJSON.JSONNode.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
-				list.Add(jSONNode2["name"]);
+				SimpleJSON.JSONNode profileNode = SimpleJSON.JSONNode.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
+				list.Add(profileNode["name"]);
 				dictionary.Add("to", list);
 			}
 			dictionary.Add("category", base.gameObject.name);
@@ -84,9 +84,9 @@ public class MessageTab : MonoBehaviour
 		}
 		if (SingeltonBase<GameManager>.Instance.RivalView)
 		{
-			SimpleJSON.JSONNode jSONNode = SimpleJSON.JSONNode.Parse(SingeltonBase<GameManager>.Instance.RivalResponse);
+			SimpleJSON.JSONNode rivalNode = SimpleJSON.JSONNode.Parse(SingeltonBase<GameManager>.Instance.RivalResponse);
 			global::System.Collections.Generic.Dictionary<string, string> dictionary = new global::System.Collections.Generic.Dictionary<string, string>();
-			dictionary.Add("player", SingeltonBase<PlayerManager>.Instance.EncodeNonAsciiCharacters(jSONNode["rival_profile"]["name"]));
+			dictionary.Add("player", SingeltonBase<PlayerManager>.Instance.EncodeNonAsciiCharacters(rivalNode["rival_profile"]["name"]));
 			DelegateManager.ResponseDelegate callbackCalled = responseBack;
 			Rest.callAPI(dictionary, RestAPICaller.APIType.RIVAL_MESSAGES, callbackCalled);
 			return;
@@ -112,22 +112,22 @@ public class MessageTab : MonoBehaviour
 			{
 				return;
 			}
-			SimpleJSON.JSONNode jSONNode = SimpleJSON.JSONNode.Parse(response);
-			if (jSONNode["messages"] != null)
+			SimpleJSON.JSONNode responseNode = SimpleJSON.JSONNode.Parse(response);
+			if (responseNode["messages"] != null)
 			{
-				SingeltonBase<PlayerManager>.Instance.messages = jSONNode["messages"];
+				SingeltonBase<PlayerManager>.Instance.messages = responseNode["messages"];
 			}
 		}
-		ProfileWallControl component = base.transform.parent.parent.GetComponent<ProfileWallControl>();
-		CitizensControl component2 = base.transform.parent.parent.GetComponent<CitizensControl>();
-		if (component != null)
+		ProfileWallControl wallControl = base.transform.parent.parent.GetComponent<ProfileWallControl>();
+		CitizensControl citizensControl = base.transform.parent.parent.GetComponent<CitizensControl>();
+		if (wallControl != null)
 		{
-			component.addMessageBox();
+			wallControl.addMessageBox();
 		}
-		else if (component2 != null)
+		else if (citizensControl != null)
 		{
 			SimpleJSON.JSONNode sendData = SingeltonBase<MainManager>.Instance.screen.parseScreen("citizens_scene", "citizen_recruit_scene");
-			component2.setArmySceneView(sendData, SingeltonBase<MainManager>.Instance.skin);
+			citizensControl.setArmySceneView(sendData, SingeltonBase<MainManager>.Instance.skin);
 		}
 		MessageBtn.defaultColor = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 	}

@@ -10,8 +10,8 @@ using UnityEngine;
 
 public class PlayerManager : SingeltonBase<PlayerManager> {
 	
-	public delegate void OnPollDataUpdateHandler();                // 2- Define the type of delegate
-	public event OnPollDataUpdateHandler OnPollDataUpdate;         // 3- Define the event
+	public delegate void OnPollDataUpdateHandler();                // Define the type of delegate
+	public event OnPollDataUpdateHandler OnPollDataUpdate;         // Define the event
 
 	public enum UpdateScreens{
 		NONE,
@@ -87,7 +87,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 		
 		currentScreen = Screen;
 
-		if (OnPollDataUpdate != null) {		// 5 - Raise the event
+		if (OnPollDataUpdate != null) {		// Raise the event
 			OnPollDataUpdate();
 		}
 	}
@@ -137,7 +137,7 @@ public class PlayerManager : SingeltonBase<PlayerManager> {
 			if (N ["extras"] != null) {
 				extras = N ["extras"];
 				
-				string ass = N ["extras"].ToString ();
+				string extrasText = N ["extras"].ToString ();
 				if (extras ["available_quests"] != null){
 					questsToDo = extras ["available_quests"];
 				}

@@ -14,23 +14,23 @@ public class RequestItem : MonoBehaviour
 
 	public GameObject CreateRequestItem(Dictionary<string, string> definations)
 	{
-		string styles = "message_item";
-		string styles2 = "citizen_request";
-		string styles3 = "settings";
-		GameObject gameObject = Resources.Load(uiItemFolder + definations["name"]) as GameObject;
-		GameObject gameObject2 = gameObject.transform.Find("msgBox").gameObject;
-		gameObject2.GetComponent<UITexture>().mainTexture = skin.getImage(styles, "box");
-		GameObject gameObject3 = gameObject.transform.Find("accept").gameObject;
-		gameObject3.GetComponent<UITexture>().mainTexture = skin.getImage(styles2, "accept_image");
-		gameObject3.SetActive(false);
-		GameObject gameObject4 = gameObject.transform.Find("reject").gameObject;
-		gameObject4.GetComponent<UITexture>().mainTexture = skin.getImage(styles2, "reject_image");
-		gameObject4.SetActive(false);
-		GameObject gameObject5 = gameObject.transform.Find("profile").gameObject;
-		gameObject5.GetComponent<UITexture>().mainTexture = skin.getImage(styles3, "reset_image");
-		gameObject.transform.Find("msgBox").gameObject.GetComponent<UITexture>().keepAspectRatio = UIWidget.AspectRatioSource.Free;
-		gameObject.transform.Find("description").gameObject.GetComponent<UILabel>().text = definations["description"];
-		skin.setLabel(gameObject.transform.Find("description").gameObject, styles2, "name");
-		return gameObject;
+		string messageItemSkin = "message_item";
+		string citizenRequestSkin = "citizen_request";
+		string settingsSkin = "settings";
+		GameObject item = Resources.Load(uiItemFolder + definations["name"]) as GameObject;
+		GameObject msgBox = item.transform.Find("msgBox").gameObject;
+		msgBox.GetComponent<UITexture>().mainTexture = skin.getImage(messageItemSkin, "box");
+		GameObject acceptButton = item.transform.Find("accept").gameObject;
+		acceptButton.GetComponent<UITexture>().mainTexture = skin.getImage(citizenRequestSkin, "accept_image");
+		acceptButton.SetActive(false);
+		GameObject rejectButton = item.transform.Find("reject").gameObject;
+		rejectButton.GetComponent<UITexture>().mainTexture = skin.getImage(citizenRequestSkin, "reject_image");
+		rejectButton.SetActive(false);
+		GameObject profileButton = item.transform.Find("profile").gameObject;
+		profileButton.GetComponent<UITexture>().mainTexture = skin.getImage(settingsSkin, "reset_image");
+		item.transform.Find("msgBox").gameObject.GetComponent<UITexture>().keepAspectRatio = UIWidget.AspectRatioSource.Free;
+		item.transform.Find("description").gameObject.GetComponent<UILabel>().text = definations["description"];
+		skin.setLabel(item.transform.Find("description").gameObject, citizenRequestSkin, "name");
+		return item;
 	}
 }

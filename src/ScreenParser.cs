@@ -14,18 +14,14 @@ public class ScreenParser : MonoBehaviour {
 	{
 		TextAsset txt = Resources.Load("JSonFiles/screens/"+screenName) as TextAsset;
 		
-		JSONNode jsonData = JSONNode.Parse(txt.text);
-
-		return jsonData[objectName];
+		return JSONNode.Parse(txt.text)[objectName];
 	}
 
 	public JSONNode parseScreen(string screenName)
 	{
 		TextAsset txt = Resources.Load("JSonFiles/screens/"+screenName) as TextAsset;
 		
-		JSONNode jsonData = JSONNode.Parse(txt.text);
-		
-		return jsonData;
+		return JSONNode.Parse(txt.text);
 	}
 	
 	void Update () 
