@@ -224,18 +224,18 @@ public class ChangeGodControl : MonoBehaviour {
 			
 			switch (objName) {
 			case "class1":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.class1On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.class1On;
 				this.chooseClass.text = this.settings.getString ("class1Desc");
 				this.settingsManager.ClassSelected = this.CLASSES[0];
 				break;
 			case "class2":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.class2On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.class2On;
 				
 				this.chooseClass.text = this.settings.getString ("class2Desc");
 				this.settingsManager.ClassSelected = this.CLASSES[1];
 				break;
 			case "class3":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.class3On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.class3On;
 				this.chooseClass.text = this.settings.getString ("class3Desc");
 				this.settingsManager.ClassSelected = this.CLASSES[2];
 				break;
@@ -258,32 +258,32 @@ public class ChangeGodControl : MonoBehaviour {
 			
 			switch (objName) {
 			case "god1":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.god1On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.god1On;
 				this.chooseGod.text = this.settings.getString ("god1Desc");
 				this.settingsManager.GodSelected = this.GODS[0];
 				break;
 			case "god2":	
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.god2On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.god2On;
 				this.chooseGod.text = this.settings.getString ("god2Desc");
 				this.settingsManager.GodSelected = this.GODS[1];
 				break;
 			case "god3":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.god3On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.god3On;
 				this.chooseGod.text = this.settings.getString ("god3Desc");
 				this.settingsManager.GodSelected = this.GODS[2];
 				break;
 			case "god4":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.god4On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.god4On;
 				this.chooseGod.text = this.settings.getString ("god4Desc");
 				this.settingsManager.GodSelected = this.GODS[3];
 				break;
 			case "god5":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.god5On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.god5On;
 				this.chooseGod.text = this.settings.getString ("god5Desc");
 				this.settingsManager.GodSelected = this.GODS[4];
 				break;
 			case "god6":
-				(UIButton.current as UIButton).GetComponent<UITexture> ().mainTexture = this.god6On;
+				UIButton.current.GetComponent<UITexture> ().mainTexture = this.god6On;
 				this.chooseGod.text = this.settings.getString ("god6Desc");
 				this.settingsManager.GodSelected = this.GODS[5];
 				break;

@@ -33,7 +33,7 @@ public class ChangeNameControl : MonoBehaviour {
     }
 
 
-	private bool validateGodClass () {
+	private bool validateUserName () {
 
         string gameObName = UIButton.current.name;
 

@@ -191,10 +191,7 @@ public class ProfileBattlesControl : MonoBehaviour
             data.Add("attacking_for_bounty", "false");
             data.Add("rival", userCodeBeingAttack);
    
-            DelegateManager.ResponseDelegate responseReceived = attackResponse;
-            
-
-            Rest.callAPI(data, RestAPICaller.APIType.TRANSACT_RIVALS, responseReceived);
+            Rest.callAPI(data, RestAPICaller.APIType.TRANSACT_RIVALS, attackResponse);
         }
     }
 
@@ -266,10 +263,7 @@ public class ProfileBattlesControl : MonoBehaviour
 
         data.Add("rival", UIButton.current.name);
 
-        DelegateManager.ResponseDelegate responseReceived = rivalsProfileResponse;
-
-
-        Rest.callAPI(data, RestAPICaller.APIType.RIVAL_PROFILE_DATA, responseReceived);
+        Rest.callAPI(data, RestAPICaller.APIType.RIVAL_PROFILE_DATA, rivalsProfileResponse);
     }
 
    void rivalsProfileResponse( string response)
@@ -288,10 +282,7 @@ public class ProfileBattlesControl : MonoBehaviour
         var data = new Dictionary<string, string>();
         data.Add("player", PlayerManager.Instance.EncodeNonAsciiCharacters(node["rival_profile"]["name"], false));
 
-        DelegateManager.ResponseDelegate responseReceived = messageResponse;
-        
-      
-        Rest.callAPI(data, RestAPICaller.APIType.RIVAL_MESSAGES, responseReceived);
+        Rest.callAPI(data, RestAPICaller.APIType.RIVAL_MESSAGES, messageResponse);
    }
     
    void messageResponse(string response)
@@ -301,8 +292,7 @@ public class ProfileBattlesControl : MonoBehaviour
             Dictionary<string, string> data = new Dictionary<string, string>();
             PlayerManager.Instance.rivalmessages = JSONNode.Parse(response);
 
-            DelegateManager.ResponseDelegate responseReceived = BlockedUserData;
-			Rest.callAPI (data, RestAPICaller.APIType.GET_BLOCK_LIST, responseReceived);
+			Rest.callAPI (data, RestAPICaller.APIType.GET_BLOCK_LIST, BlockedUserData);
           
         }
    }
@@ -320,7 +310,6 @@ public class ProfileBattlesControl : MonoBehaviour
     void GetMoreClicked()
     {
         var data = new Dictionary<string, string>();
-        DelegateManager.ResponseDelegate responseReceived = this.responseReceived;
         SingeltonBase<MainManager>.Instance.Rest.callAPI(data, RestAPICaller.APIType.GETMOREMESSAGES, this.responseReceived);
     }
 
@@ -351,25 +340,25 @@ public class ProfileBattlesControl : MonoBehaviour
         newMsgs = "[" + newMsgs + "]";
 
 
-        var jn = JSONNode.Parse(newMsgs);
+        var newReports = JSONNode.Parse(newMsgs);
 
 
         for (int i = 0; i < battleReports.Count; i++)
         {
-            for (int j = 0; j < jn.Count; j++)
+            for (int j = 0; j < newReports.Count; j++)
             {
-                if (battleReports[i]["id"].ToString().Equals(jn[j]["id"].ToString()))
+                if (battleReports[i]["id"].ToString().Equals(newReports[j]["id"].ToString()))
                 {
-                    jn.Remove(j--);
+                    newReports.Remove(j--);
                 }
             }
         }
 
-        if (jn.Count > 0)
+        if (newReports.Count > 0)
         {
-            for (int i = 0; i < jn.Count; i++)
+            for (int i = 0; i < newReports.Count; i++)
             {
-                battleReports.Add(jn[i]);
+                battleReports.Add(newReports[i]);
             }
         }
 

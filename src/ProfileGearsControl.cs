@@ -91,8 +91,8 @@ public class ProfileGearsControl : MonoBehaviour
 		var j = 0;
 		var k = 0;
 
-		float rowHeight = 45;
-		float lastYValue = -140;
+		float rowY = 45;
+		float columnX = -140;
 
 		JSONNode ownedGears;
 
@@ -162,20 +162,20 @@ public class ProfileGearsControl : MonoBehaviour
 
 					k = 0;
 
-					rowHeight -= 200;
+					rowY -= 200;
 					k += 1;
 				}
 
 				if ((j % 2) == 0)
 				{
-					lastYValue = -140;
+					columnX = -140;
 				}
 				else if ((j % 2) == 1)
 				{
-					lastYValue = 140;
+					columnX = 140;
 				}
 
-				addedItem.transform.localPosition = new Vector2(lastYValue, rowHeight);
+				addedItem.transform.localPosition = new Vector2(columnX, rowY);
 
 				j++;
 			}
@@ -244,8 +244,8 @@ public class ProfileGearsControl : MonoBehaviour
 
 			GameObject itemGO = NGUITools.AddChild(go, itemFactory.GetUIItem(tabNode));
 
-			float sizeSalt = 1F / tabs.Count;
-			float startPos = 0.01f + i * sizeSalt;
+			float tabWidth = 1F / tabs.Count;
+			float startPos = 0.01f + i * tabWidth;
 			float endPos = startPos + 0.23f;
 
 			itemGO.name = tabs[i];

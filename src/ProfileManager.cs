@@ -187,11 +187,11 @@ public class ProfileManager : MonoBehaviour {
             }
         }
 
-        string temp = PlayerManager.Instance.EncodeNonAsciiCharacters(profile["name"], false);
-        temp = EmojiDictionary.Instance.convertCodeIntoEmojiText(temp);
-        temp = PlayerManager.Instance.DecodeEncodedNonAsciiCharacters(temp, false);
+        string displayName = PlayerManager.Instance.EncodeNonAsciiCharacters(profile["name"], false);
+        displayName = EmojiDictionary.Instance.convertCodeIntoEmojiText(displayName);
+        displayName = PlayerManager.Instance.DecodeEncodedNonAsciiCharacters(displayName, false);
 
-        infoBar.transform.Find("TextEmoji").GetComponent<TMPro.TextMeshProUGUI>().text = temp.ToString();
+        infoBar.transform.Find("TextEmoji").GetComponent<TMPro.TextMeshProUGUI>().text = displayName.ToString();
         infoBar.transform.Find("TextEmoji").gameObject.SetActive(true);
 
         infoBar.GetComponent<UITexture>().mainTexture = skin.getImageByName("NameBar");
@@ -249,11 +249,11 @@ public class ProfileManager : MonoBehaviour {
             profile = JSON.Parse(GameManager.Instance.profileResponse);
         }
 
-        string temp = PlayerManager.Instance.EncodeNonAsciiCharacters(profile["name"], false);
+        string encodedName = PlayerManager.Instance.EncodeNonAsciiCharacters(profile["name"], false);
 
         Dictionary<string, string> param = new Dictionary<string, string>();
         if(UIButton.current.name != null) {
-            param.Add("name", temp);
+            param.Add("name", encodedName);
             DelegateManager.ResponseDelegate blockDelegate = new DelegateManager.ResponseDelegate(citizenBlocked);
             Rest.callAPI(param, RestAPICaller.APIType.BLOCK_CITIZEN, blockDelegate);
         }
