@@ -12,10 +12,10 @@ public class AesCSharp : MonoBehaviour {
 		CryptLib _crypt=new CryptLib();
 		string encryptedString = _crypt.encrypt (originalString, keyV1, initVectorV1);
 		byte[] readBytes = System.Convert.FromBase64String(encryptedString); 
-		string hexStr3 = System.BitConverter.ToString(readBytes);    
-		hexStr3 = hexStr3.Replace("-",string.Empty);  
-		string hexStr4 = System.BitConverter.ToString(Encoding.UTF8.GetBytes(keyV1));  
-		hexStr4 = hexStr4.Replace("-", string.Empty);  
+		string encryptedHex = System.BitConverter.ToString(readBytes);    
+		encryptedHex = encryptedHex.Replace("-",string.Empty);  
+		string keyHex = System.BitConverter.ToString(Encoding.UTF8.GetBytes(keyV1));  
+		keyHex = keyHex.Replace("-", string.Empty);  
 
 		// Decrypted using CryptLib.decrypt
 		string decryptedString = _crypt.decrypt (encryptedString, keyV1, initVectorV1);

@@ -108,16 +108,11 @@ public class CreateCharacterControl : MonoBehaviour
     {
         SimpleJSON.JSONNode cells = createNode["cells"];
         string type = (string)cells[0]["type"];
-        Texture2D image = skin.getImage(type, "background");
-        background.GetComponent<UITexture>().mainTexture = image;
-        Texture2D image1 = skin.getImage(type, "create_background");
-        createBackground.GetComponent<UITexture>().mainTexture = image1;
-        Texture2D image2 = skin.getImage(type, "name_email_box");
-        nameBox.GetComponent<UITexture>().mainTexture = image2;
-        Texture2D image3= skin.getImage(type, "name_email_box");
-        emailBox.GetComponent<UITexture>().mainTexture = image3;
-        Texture2D image4 = skin.getImage(type, "password_box");
-        passwordBox.GetComponent<UITexture>().mainTexture = image4;
+        background.GetComponent<UITexture>().mainTexture = skin.getImage(type, "background");
+        createBackground.GetComponent<UITexture>().mainTexture = skin.getImage(type, "create_background");
+        nameBox.GetComponent<UITexture>().mainTexture = skin.getImage(type, "name_email_box");
+        emailBox.GetComponent<UITexture>().mainTexture = skin.getImage(type, "name_email_box");
+        passwordBox.GetComponent<UITexture>().mainTexture = skin.getImage(type, "password_box");
         musicButton.GetComponent<UITexture>().mainTexture = skin.getImage(type, "music_image");
         soundButton.GetComponent<UITexture>().mainTexture = skin.getImage(type, "sound_image");
         skin.setLabel(musicLabel, type, "sound");

@@ -1753,7 +1753,6 @@ public class EmojiDictionary : SingeltonBase<EmojiDictionary>
         {
 
 
-            codedString = codedString;
             for (int i = 0; i < dictEmojisNative.Count; ++i)
             {
                 string emojiCodeToDisplayAsSprite = dictEmojisNative[i][0];

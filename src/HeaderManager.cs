@@ -22,7 +22,7 @@ public class HeaderManager: MonoBehaviour
     public GameObject energyGuage;
     public GameObject intellectGuage;
 
-    float t;
+    float startTime;
     private UIItemFactory itemFactory;
     void Start()
     {
@@ -31,7 +31,7 @@ public class HeaderManager: MonoBehaviour
 
     void Awake()
     {
-        t = Time.time;
+        startTime = Time.time;
         GameManager.Instance.time =  Time.time;
     }
 
@@ -76,8 +76,7 @@ public class HeaderManager: MonoBehaviour
             return;
         }
         // Player info
-        string content = GameManager.Instance.profileResponse;
-        JSONNode json = JSONNode.Parse(content);
+        JSONNode json = JSONNode.Parse(GameManager.Instance.profileResponse);
 
         string name = PlayerManager.Instance.EncodeNonAsciiCharacters((string)json["name"], false);
         PlayerManager.Instance.name = (string)json["name"];
@@ -208,7 +207,7 @@ public class HeaderManager: MonoBehaviour
         // The fresh cycleRemaining time
         float cycleRemaining = nodeCycleValue;
 
-        float deltaTime = GameManager.Instance.time - t;
+        float deltaTime = GameManager.Instance.time - startTime;
 
         return cycleRemaining - deltaTime;
     }

@@ -376,7 +376,7 @@ public class ImageCache : MonoBehaviour
         saveImage(www, name);     
     }
 
-    void saveImage(WWW url,string name)
+    void saveImage(WWW request,string name)
 	{
 
         if (!Directory.Exists(Application.persistentDataPath + "/" + resolution[selectedResolution]))
@@ -386,14 +386,14 @@ public class ImageCache : MonoBehaviour
 
         string path = Application.persistentDataPath + "/" + resolution[selectedResolution] + "/" + name;
         
-        if (url.error == null && url.bytes.Length != 0) {  
-			File.WriteAllBytes(path, url.bytes);	
+        if (request.error == null && request.bytes.Length != 0) {  
+			File.WriteAllBytes(path, request.bytes);	
             downloadedImages++;
 			} else {
-				Debug.Log("Image download failed: " + name + " " + url.error);
+				Debug.Log("Image download failed: " + name + " " + request.error);
 			}
 
-        url = null;
+        request = null;
 
 	}
 

@@ -69,9 +69,7 @@ public class LevelupControl : MonoBehaviour {
     public void setControls(JSONNode createNode, SkinParser skin){
 
         //Sets the background of the menu
-        string json = SingeltonBase<GameManager>.Instance.profileResponse;
-
-        JSONNode jsonResponse = JSON.Parse(json);
+        JSONNode jsonResponse = JSON.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
         string element = "levelup_item";
         backgroundImage.GetComponent<UITexture>().mainTexture = skin.getImageByName("background");
 
@@ -159,9 +157,7 @@ public class LevelupControl : MonoBehaviour {
     //*****************************************************//
     public void addSkill(){
 
-        string json = SingeltonBase<GameManager>.Instance.profileResponse;
-
-        JSONNode jsonResponse = JSON.Parse(json);
+        JSONNode jsonResponse = JSON.Parse(SingeltonBase<GameManager>.Instance.profileResponse);
 
         string buttonObjectName = UIButton.current.gameObject.name;
         Dictionary<string, string> param = new Dictionary<string, string>();

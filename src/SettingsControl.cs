@@ -52,8 +52,7 @@ public class SettingsControl : MonoBehaviour
 	public void ButtonClicked()
 	{
 
-		string profileResponse = GameManager.Instance.profileResponse;
-		JSONNode profileNode =  JSONNode.Parse(profileResponse);
+		JSONNode profileNode =  JSONNode.Parse(GameManager.Instance.profileResponse);
 		GameManager.Instance.TabSelection(new GameObject[] { SettingBtn.gameObject, BlockedBtn.gameObject }, UIButton.current.gameObject);
 		string btnName = UIButton.current.name;
 
@@ -155,8 +154,7 @@ public class SettingsControl : MonoBehaviour
 		musicImage.GetComponent<UITexture>().mainTexture = skin.getImage(viewName2, "music_image");
 
 		skin.setLabel(elysiumSettings.gameObject, viewName2, "title");
-		string profileResponse = GameManager.Instance.profileResponse;
-		JSONNode profileNode =  JSONNode.Parse(profileResponse);
+		JSONNode profileNode =  JSONNode.Parse(GameManager.Instance.profileResponse);
 
 		if( string.Compare((string)profileNode["battle_notifications"], "true") == 0)
 		{

@@ -40,8 +40,7 @@ public class TreasuryControl : MonoBehaviour
 	public void setControls(JSONNode treasuryNode, SkinParser skin)
 	{
         Debug.Log("chezaa\t\t" + GameManager.Instance.profileResponse);
-        string profileResponse = GameManager.Instance.profileResponse;
-		JSONNode profileNode =  JSONNode.Parse(profileResponse);
+		JSONNode profileNode =  JSONNode.Parse(GameManager.Instance.profileResponse);
         JSONNode clientConfigs = JSONNode.Parse(GameManager.Instance.clientResponse);
         string taxPercent = (string)clientConfigs["treasury_deposit_tax_percent"];
         string viewName = (string)treasuryNode["cells"][0]["type"];
@@ -80,8 +79,7 @@ public class TreasuryControl : MonoBehaviour
 			bool depositLong = long.TryParse(depositString, out depositValue);
 			if(depositLong)
 			{
-				string profileResponse = GameManager.Instance.profileResponse;
-				JSONNode profileNode =  JSONNode.Parse(profileResponse);
+				JSONNode profileNode =  JSONNode.Parse(GameManager.Instance.profileResponse);
 
                 long profileGold;
                 bool goldLong = long.TryParse((string)profileNode["gold"], out profileGold);
@@ -157,7 +155,7 @@ public class TreasuryControl : MonoBehaviour
     public void DepositReport(string Response)
     {
 
-        string errorMsg = "Gold deposit was successful.";
+        string successMsg = "Gold deposit was successful.";
         itemFactory.removeLoadingView();
 
         if (Response == null || Response.Length < 1)
@@ -171,7 +169,7 @@ public class TreasuryControl : MonoBehaviour
         {
             GameManager.Instance.profileResponse = Response;
 
-            addMessageBox("Success", errorMsg);
+            addMessageBox("Success", successMsg);
             GameManager.Instance.profileResponse = Response;
             JSONNode profileNode = JSONNode.Parse(GameManager.Instance.profileResponse);
             if(profileNode != null)
@@ -185,7 +183,7 @@ public class TreasuryControl : MonoBehaviour
     }
     public void WithdrawReport(string Response)
     {
-        string errorMsg = "Withdraw was successful.";
+        string successMsg = "Withdraw was successful.";
         itemFactory.removeLoadingView();
 
         if (Response == null || Response.Length < 1)
@@ -199,7 +197,7 @@ public class TreasuryControl : MonoBehaviour
         else
             {
             GameManager.Instance.profileResponse = Response;
-            addMessageBox("Success", errorMsg);
+            addMessageBox("Success", successMsg);
             GameManager.Instance.profileResponse = Response;
             JSONNode profileNode = JSONNode.Parse(GameManager.Instance.profileResponse);
             if (profileNode != null)

@@ -191,23 +191,23 @@ public class WelcomeManager : MonoBehaviour
 
     public void createNewUser(GameObject parent) {
         messageBoxParent = parent;
-        Dictionary<string, string> theResult = new Dictionary<string, string>();
-        theResult.Add("class", ClassSelected);
-        theResult.Add("god", GodSelected);
-        theResult.Add("username", newUserDict["username"]);
-        theResult.Add("email", newUserDict["useremail"]);
-        theResult.Add("password", newUserDict["userpass1"]);
-        theResult.Add("password2", newUserDict["userpass2"]);
+        Dictionary<string, string> signUpArgs = new Dictionary<string, string>();
+        signUpArgs.Add("class", ClassSelected);
+        signUpArgs.Add("god", GodSelected);
+        signUpArgs.Add("username", newUserDict["username"]);
+        signUpArgs.Add("email", newUserDict["useremail"]);
+        signUpArgs.Add("password", newUserDict["userpass1"]);
+        signUpArgs.Add("password2", newUserDict["userpass2"]);
         SingeltonBase<GameManager>.Instance.SignUp = true;
         DelegateManager.ResponseDelegate _response = new DelegateManager.ResponseDelegate(signUpResponse);
-        Rest.callAPI(theResult, RestAPICaller.APIType.NEWUSER, _response);
+        Rest.callAPI(signUpArgs, RestAPICaller.APIType.NEWUSER, _response);
     }
 
     public void signUpResponse(string response) {
         string responseString = string.Empty;
         JSONNode tempNode = SimpleJSON.JSONNode.Parse(response);
 
-        JSONNode apiResponse = (JSONNode)SingeltonBase<RestAPICaller>.Instance.ApiResponse;
+        JSONNode apiResponse = SingeltonBase<RestAPICaller>.Instance.ApiResponse;
         if (!apiResponse.ToString().Equals(string.Empty)) {
             if ((SingeltonBase<GameManager>.Instance.SignUpResp["error"].ToString().CompareTo("\"1\"") == 0))
             {
@@ -406,8 +406,7 @@ public class SkinParser : MonoBehaviour{
 
     private string getFont(JSONNode nodeFont, string fontName) {
         JSONNode node = getObject(nodeFont, fontName);
-        string fObject = getString(node, "font");
-        return fObject;
+        return getString(node, "font");
     }
 
     private Color getFontColor(JSONNode nodeFont, string fontColorName) {
@@ -422,8 +421,7 @@ public class SkinParser : MonoBehaviour{
     }
 
     private Color getFontColorByArray(JSONArray array) {
-        Color rgb = new Color(getFloatFromArray(array, 0), getFloatFromArray(array, 1), getFloatFromArray(array, 2));
-        return rgb;
+        return new Color(getFloatFromArray(array, 0), getFloatFromArray(array, 1), getFloatFromArray(array, 2));
     }
 
     private string getString(JSONNode node, string name) {
@@ -440,8 +438,7 @@ public class SkinParser : MonoBehaviour{
     }
 
     private float getFloatFromArray(JSONNode jObject, int index) {
-        float num = jObject[index].AsFloat;
-        return num;
+        return jObject[index].AsFloat;
     }
 
     public string userDocumentFolder() {
